@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using SystemScripts.Items;
+
+public class ProvingGroundsService : Singleton<ProvingGroundsService>, ICommandReceiver
+{
+	private List<EncounterData> encounters;
+
+	public ProvingGroundsService()
+	{
+		EncountersInfo = new ServerProp<ISFSArray> ();
+		EncountersPassed = new ServerProp<int> ();
+
+		// Encounter requests wait for inventory, likely because encounter rewards are parsed with
+		// ItemsService.
+		Singleton<ItemsService>.Instance.InventoryInit += OnInventoryInit;
+
+		encounters = new List<EncounterData> ();
+		Singleton<Server>.Instance.Subscribe(this);
+	}
+
+	public ServerProp<ISFSArray> EncountersInfo { get; private set; }
+
+	public ServerProp<int> EncountersPassed { get; private set; }
+
+	public bool Receive(Command command)
+	{
+		var ecommand = command as ExtensionCommand;
+		if (ecommand != null)
+		{
+			if (ecommand.Cmd == "proving_grounds.get_encounters_info")
+			{
+				var ea = (ISFSArray)ecommand.Params ["encountersInfo"];
+				// SetEncounters appends and never clears, so a repeated response adds duplicate
+				// encounters.
+				SetEncounters(ea);
+				EncountersInfo.SetValueAndReady(ea);
+				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersArray.Count = "+ea.Count, null);
+				return true;
+			}
+			if (ecommand.Cmd == "proving_grounds.get_encounters_passed")
+			{
+				var e = (int)ecommand.Params ["encountersPassed"];
+				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersPassed = "+e, null);
+				EncountersPassed.SetValueAndReady(e);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	void OnInventoryInit()
+	{
+		Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "OnInventoryInit", null);
+		Singleton<Server>.Instance.Send(new ExtensionCommand("proving_grounds.get_encounters_info"));
+		Singleton<Server>.Instance.Send(new ExtensionCommand("proving_grounds.get_encounters_passed"));
+	}
+
+	void SetEncounters(ISFSArray encountersArray)
+	{
+		for (var i = 0; i < encountersArray.Size(); i++)
+		{
+			var sfsenc = encountersArray.GetSFSObject(i);
+
+			ItemData item = null;
+			var scrap = 0;
+			// Reward fields are optional; missing ones stay null or 0.
+			if (sfsenc.ContainsKey("item")) item = Singleton<ItemsService>.Instance.ItemDataFromSFSObject(sfsenc.GetSFSObject("item"));
+			if (sfsenc.ContainsKey("scrap")) scrap = sfsenc.GetInt("scrap");
+
+			var enc = new EncounterData(sfsenc, item, scrap);
+
+			encounters.Add(enc);
+		}
+	}
+
+	public List<EncounterData> GetEncounters()
+	{
+		// Returns the live list, so changes made by callers affect the service.
+		return encounters;
+	}
+
+	public EncounterData GetEncounterAt(int index)
+	{
+		return encounters[index];
+	}
+}

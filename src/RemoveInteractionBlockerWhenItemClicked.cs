@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class RemoveInteractionBlockerWhenItemClicked : MonoBehaviour
+{
+	public ItemClickable ItemClickable;
+	public ItemDetailedViewShower ItemsDetailedViewShower;
+	public GameObject[] Objects;
+
+	void Start()
+	{
+		// Clicking an item hides the listed objects and fades the tip out; closing the description
+		// restores both.
+		ItemClickable.ItemClicked += OnItemDescriptionShown;
+		ItemsDetailedViewShower.ItemDescriptionClosed += OnItemDescriptionClosed;
+	}
+
+	/// <summary>
+	/// Unity calls OnDisable, so this method never runs by that name.
+	/// </summary>
+	void OnDisabled()
+	{
+		ItemClickable.ItemClicked -= OnItemDescriptionShown;
+		ItemsDetailedViewShower.ItemDescriptionClosed -= OnItemDescriptionClosed;
+	}
+
+	private void OnItemDescriptionShown( SystemScripts.Items.IItemData _ )
+	{
+		foreach( var o in Objects )
+			o.gameObject.SetActive( false );
+
+		GetComponent<TipScript>().FadeOut();
+	}
+
+	private void OnItemDescriptionClosed()
+	{
+		foreach( var o in Objects )
+			o.gameObject.SetActive( true );
+
+		GetComponent<TipScript>().FadeIn();
+	}
+}

@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class TeachToPlay : MonoBehaviour
+{
+	public BattleBuildWidget BuildWidget;
+	public ContextualHandTip HandTip;
+
+	/// <summary>
+	/// Subscribes in Awake so Shown is already caught when Show runs on an inactive object.
+	/// </summary>
+	void Awake()
+	{
+		var tipScript = GetComponent<TipScript>();
+
+		tipScript.Shown += OnTipShown;
+		tipScript.Hid += OnTipHid;
+	}
+
+	void Start()
+	{
+		BuildWidget.ItemFrameDragBegin += OnItemFrameDragBegin;
+		BuildWidget.ItemFrameDragEnd += OnItemFrameDragEnd;
+	}
+
+	/// <summary>
+	/// Unity calls OnDisable, so these handlers are never removed by this method.
+	/// </summary>
+	void OnDisabled()
+	{
+		var tipScript = GetComponent<TipScript>();
+
+		tipScript.Shown -= OnTipShown;
+		tipScript.Hid -= OnTipHid;
+
+		BuildWidget.ItemFrameDragBegin -= OnItemFrameDragBegin;
+		BuildWidget.ItemFrameDragEnd -= OnItemFrameDragEnd;
+	}
+
+	private void OnTipShown( TipScript tip )
+	{
+		HandTip.ShowDragTip();
+	}
+
+	private void OnTipHid( TipScript tip )
+	{
+		HandTip.HideTip();
+	}
+
+	private void OnItemFrameDragBegin()
+	{
+		GetComponent<TipScript>().FadeOut();
+	}
+
+	/// <summary>
+	/// A finished play hides the tip; a dropped drag brings it back.
+	/// </summary>
+	private void OnItemFrameDragEnd( bool hasPlayed )
+	{
+		if( hasPlayed )
+			GetComponent<TipScript>().Hide();
+		else
+			GetComponent<TipScript>().FadeIn();
+	}
+}
