@@ -354,8 +354,9 @@ public class ArenaScript : MonoBehaviour, ICommandReceiver
     private Sequence UpdateDefeatsAnim(int defeats, int currentDefeats = 0)
     {
         Sequence anim = DOTween.Sequence();
-        // Flashes every defeat light from the first, not only the new one; with defeats above the
-        // length of Defeats this indexes past the array.
+        // Flashes every defeat light from the first, not only the new one; clamped to 3, the
+        // number of defeat lights.
+        defeats = defeats > 3 ? 3 : defeats;
         for (int i = 0; i < defeats; i++)
         {
             Image image = Defeats[i].transform.Find("defLight_on").GetComponent<Image>();

@@ -154,7 +154,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
             case "Empower": {
                 // Empower changes only attack items and Overcharge only recharger items. Other
                 // items get no icon change and no glow.
-                if (ItemData.Type != ItemType.Attack) {
+                if (ItemData.Type != ItemType.Weapon) {
                     break;
                 }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using CollectionAndTradingCards.Scripts.Utils;
 using JetBrains.Annotations;
 using SystemScripts.Items;
 using UnityEngine;

@@ -89,11 +89,10 @@ public class BattleHat : MonoBehaviour
             StartCoroutine(OwnWinCounter.AnimateResult(gameResult, round));
             StartCoroutine(OppWinCounter.AnimateResult(oppResult, round));
         }
-        // Both messages start together; only the second is awaited, and both are passed
-        // gameResult, so the opponent panel shows the same text as the player's.
+        // Both messages start together; only the second is awaited.
         StartCoroutine(OwnWinCounter.AnimateResultMessage(gameResult));
 
-        yield return StartCoroutine(OppWinCounter.AnimateResultMessage(gameResult));
+        yield return StartCoroutine(OppWinCounter.AnimateResultMessage(oppResult));
 
         // add the result to the results array
         GameResult[] newGameResults = new GameResult[Settings.GameResults.Length + 1];

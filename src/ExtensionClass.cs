@@ -60,6 +60,64 @@ public static class ExtensionClass {
         // Throws InvalidCastException unless the transform is a RectTransform.
         return (RectTransform) trans;
     }
+
+    public static float GetWidth(this RectTransform trans)
+    {
+        return trans.rect.width;
+    }
+
+    public static float GetHeight(this RectTransform trans)
+    {
+        return trans.rect.height;
+    }
+
+    public static Vector2 GetSize(this RectTransform trans)
+    {
+        return trans.rect.size;
+    }
+
+    public static void SetWidth(this RectTransform trans, float width)
+    {
+        trans.sizeDelta = new Vector2(width, trans.sizeDelta.y);
+    }
+
+    public static void SetHeight(this RectTransform trans, float height)
+    {
+        trans.sizeDelta = new Vector2(trans.sizeDelta.x, height);
+    }
+
+    public static void SetPivotAndAnchors(this RectTransform trans, Vector2 aVec)
+    {
+        trans.pivot = aVec;
+        trans.anchorMin = aVec;
+        trans.anchorMax = aVec;
+    }
+
+    public static void SetDefaultScale(this RectTransform trans)
+    {
+        trans.localScale = Vector3.one;
+    }
+
+    public static int Clamp(this int value, int min, int max)
+    {
+        return Mathf.Clamp(value, min, max);
+    }
+
+    /// <summary>
+    /// 20 increased by 25 percent gives 25.
+    /// </summary>
+    public static int IncreaseWithPercent(this int value, int percent)
+    {
+        return value + value * percent / 100;
+    }
+
+    /// <summary>
+    /// 20 decreased by 25 percent gives 15.
+    /// </summary>
+    public static int DecreaseWithPercent(this int value, int percent)
+    {
+        return value - value * percent / 100;
+    }
     
     
     

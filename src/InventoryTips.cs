@@ -23,6 +23,7 @@ public class InventoryTips : MonoBehaviour {
     /// still caught.
     /// </summary>
     void Awake() {
+        NewInventory.InventoryTips = this;
         NewInventory.ItemsLoaded += OnInventoryItemsLoaded;
         Singleton<ItemsService>.Instance.InventoryUpdate += StartEquipTipsIfNeeded;
     }

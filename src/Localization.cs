@@ -37,7 +37,7 @@ public class Localization : MonoBehaviour {
 	void Awake () {
 		text = GetComponent<Text> ();
 
-		if (language == Language.Unknow && (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.Chinese) || language == Language.Chinese) {
+		if (language == Language.Auto && (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.Chinese) || language == Language.Chinese) {
             if(!string.IsNullOrEmpty (中文))
 			    text.text = 中文;
 			if (font != null)
@@ -52,7 +52,7 @@ public class Localization : MonoBehaviour {
 
 	public static string Translate(string key)
 	{
-		if (language == Language.Unknow && (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.Chinese) || language == Language.Chinese) {
+		if (language == Language.Auto && (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.Chinese) || language == Language.Chinese) {
 			if (ChineseDic.ContainsKey (key))
 				return ChineseDic [key];
 			else

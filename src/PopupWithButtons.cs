@@ -2,6 +2,7 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using JetBrains.Annotations;
 
 /// <summary>
 /// Confirmation dialog that reports true for OK and false for Cancel through the callback passed to

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SystemScripts.Items;
 using System.Collections.Generic;
-using CoreScripts.Commands;
 
 public class ProvingGroundsSceneUI : MonoBehaviour, ICommandReceiver
 {

@@ -110,7 +110,7 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 
 			if (c.Cmd == "reward.item") 
 			{
-				var sceneName = SceneManager.GetActiveScene().name;
+				var sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 				if(sceneName == "ArenaScene")
 				{
 					// Also returns before the item is added to the inventory.

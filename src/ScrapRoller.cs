@@ -41,6 +41,8 @@ public class ScrapRoller : MonoBehaviour {
 			// Before activation only the value is stored; Start places the digit.
 			if (!this.isActiveAndEnabled)
 				return;
+			foreach (var scrapDigit in scrapDigits)
+				scrapDigit.SetActive(false);
 			scrapDigits[value].SetActive(true);
 			scrapDigits[value].transform.ToRect().anchoredPosition = PosFromScrapDigitPosition(Position.Center);
 		}

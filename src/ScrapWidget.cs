@@ -28,8 +28,7 @@ public class ScrapWidget : MonoBehaviour {
 				scrap = value;
 				var nextNumber = value;
 				int i = 0;
-				// Example: 305 gives digits 5, 0, 3. A zero ends after the first roller, and
-				// higher rollers keep their old digits.
+				// Example: 305 gives digits 5, 0, 3. Rollers above the number's digits show 0.
 				while (true)
 				{
 					var currDigit = nextNumber % 10;
@@ -40,6 +39,8 @@ public class ScrapWidget : MonoBehaviour {
 					nextNumber /= 10;
 					i++;
 				}
+				for (i++; i < ScrapRollers.Length; i++)
+					ScrapRollers[i].CurrentDigit = 0;
 			}
 		}
 	}

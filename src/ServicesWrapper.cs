@@ -34,7 +34,7 @@ public class ServicesWrapper : MonoBehaviour
 
         // The Inspector server address applies only in MainScene, and only while ConnectionHandler
         // has no ServerOpts yet.
-        if (SceneManager.GetActiveScene().name == "MainScene")
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainScene")
         {
             InitConnectionHandlerOpts();
         }

@@ -4,24 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Smartfoxmqwe;
-using SimpleJSON;
 using Random = UnityEngine.Random;
-using EventHandler = ConnectionHandling.EventHandler;
-
-public enum MainSceneState
-{
-	TransitionMove,
-
-	Intro,
-
-	Character,
-	Inventory,
-	Play1,
-	Play2,
-	Shop1,
-	Shop2,
-}
 
 public class ShortcutMenu : MonoBehaviour
 {

@@ -20,7 +20,7 @@ public class StatusEffectLabel : MonoBehaviour {
 	/// </summary>
 	public void InitStatusEffectData(SystemScripts.Items.StatusEffect data, int overrideDuration = -1) {
 		SetTitle(data.Name);
-		SetDescription(data.GetDescriptionText(overrideDuration: overrideDuration));
+		SetDescription(data.GetDescriptionText(overwriteDuration: overrideDuration));
 
 		StatusEffectSprite.InitData(data);
 	}

@@ -12,7 +12,8 @@ public enum MainSceneState {
     Play2,
     Shop1,
     Shop2,
-    NotLoaded = -1
+    NotLoaded = -1,
+    TransitionMove = -2
 }
 
 /// <summary>

@@ -21,7 +21,7 @@ public class ConnectedServer_GenID : HandlerState
 
 		playerOpts = Singleton<ConnectionHandler>.Instance.PlayerOpts;
 
-		Singleton<Server>.Instance.Login( playerOpts.Username, playerOpts.Alias, isGCLogin: false );
+		Singleton<Server>.Instance.Login( playerOpts.Username, playerOpts.Alias, isGameCenter: false );
 	}
 
 	public override void OnEvent (FSMEvent e)

@@ -19,7 +19,7 @@ public class NotConnectedServer_LoggedGC : HandlerState {
 			Singleton<Server>.Instance.Disconnect();
 
 			// await for reload main scene
-			SceneLoader.LoadMainSceneTo(MainSceneState.Intro, waitForConection: true);
+			SceneLoader.LoadMainSceneTo(MainSceneState.Intro);
 		}
 
 		// Saved before connecting, so later reads of PlayerPrefs return this Game Center user.

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using SFS = Sfs2X;
 using SFSData = Sfs2X.Entities.Data;
-using SFSGameRequests = Sfs2X.Entities.Requests.Game;
 
 namespace ConnectionHandling
 {

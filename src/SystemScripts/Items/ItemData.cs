@@ -5,68 +5,6 @@ using System;
 namespace SystemScripts.Items
 {
 	/// <summary>
-	/// Read-only view of one owned item: its static fields come from the template and its
-	/// per-instance values from the stored record.
-	/// </summary>
-	public interface IItemData
-	{
-		int ItemId{ get; }
-
-		string ID{ get; }
-
-		int Version{ get; }
-
-		string Name{ get; }
-
-		string NameType{ get; }
-
-		long CreationDate{ get; }
-
-		string PictureName{ get; }
-
-		string IconName { get; }
-
-		ItemType Type{ get; }
-
-		bool IsElite{ get; }
-
-		int Cost{ get; }
-
-		int Damage{ get; }
-
-		int Vulnerability{ get; }
-
-		int ShieldingPercent { get; }
-
-		int GreatVulnerability{ get; }
-
-		int DamagePercentOppEnergy{ get; }
-
-		int Recharge{ get; }
-
-		int ReturnDamage{ get; }
-
-		bool Cleanse{ get; }
-
-		int RechargeTimesOfDamageDealth{ get; }
-
-		int Bullets{ get; }
-
-		int Uses{ get; }
-
-		int EnergyBurn{ get; }
-
-		int EnergyVamp{ get; }
-
-
-		int BloodCost { get; }
-
-		StatusEffect StatusEffect{ get; }
-
-		int Cooldown { get; }
-	}
-
-	/// <summary>
 	/// Wraps a server item template together with its database record; the getters read the SFS
 	/// objects live on each access.
 	/// </summary>

@@ -1,0 +1,10 @@
+/// <summary>
+/// Cast from ItemType, so Weapons to Grenades keep ItemType's order. Names are also sprite names.
+/// </summary>
+public enum Category {
+    Weapons,
+    Shields,
+    Rechargers,
+    Grenades,
+    Compare
+}

@@ -1,0 +1,4 @@
+using Xunit;
+
+// The stand-in engine and the game's singletons are static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
