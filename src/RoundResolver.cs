@@ -148,6 +148,7 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 		bullets.SetBuild(oppName, oppBuild);
 
 		BuildWidget.InitSlots(OwnBuild);
+		ShowSlotStats();
 		BuildWidget.UpdateItemsStats(OwnHeroWidget.GetEnergy(), OppHeroWidget.GetEnergy());
 
 		if (BattleHat.Settings != null)
@@ -243,6 +244,33 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 		{
 			OnRoundResolvedAnims(oppItem, gameEnded);
 		}
+	}
+
+	/// <summary>
+	/// Nothing else fills a slot's stat icons, and the slot reads its cost (ItemCost, the energy
+	/// check) back from them: each shows the item's base value and is hidden when the item has
+	/// none. UpdateItemsStats then sets the bullets and the energy-linked damage.
+	/// </summary>
+	private void ShowSlotStats()
+	{
+		foreach (var slot in BuildWidget.Slots)
+		{
+			if (!slot.gameObject.activeSelf)
+			{
+				break;
+			}
+			var item = slot.ItemData;
+			ShowStat(slot.Cost, item.Cost, item.Cost > 0);
+			ShowStat(slot.Damage, item.Damage, item.Damage > 0 || item.DamagePercentOppEnergy > 0);
+			ShowStat(slot.Recharge, item.Recharge, item.Recharge > 0);
+			ShowStat(slot.Bullets, 0, item.Bullets > 0 || item.Uses > 0);
+		}
+	}
+
+	private static void ShowStat(Stat stat, int value, bool shown)
+	{
+		stat.SetStat(value);
+		stat.gameObject.SetActive(shown);
 	}
 
 	/// <summary>

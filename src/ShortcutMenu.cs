@@ -182,7 +182,7 @@ public class ShortcutMenu : MonoBehaviour
 		if (lastButtonTapped != null)
 		{
 			float lastTapTimeDelta = Time.time - lastTapTime;
-			if (lastButtonTapped == button && lastButtonTapped.transform.Find("Bullets").gameObject.activeSelf)
+			if (lastButtonTapped == button && lastButtonTapped.transform.Find("Bullets") != null && lastButtonTapped.transform.Find("Bullets").gameObject.activeSelf)
 			{
 				if (lastTapTimeDelta < 0.2f)
 				{

@@ -14,6 +14,8 @@ public class SdkCallbacks : MonoBehaviour
 	{
 		if (instance == null)
 		{
+			// No runner (first call, or the engine was reset): answers from before are dropped.
+			pending.Clear();
 			var go = new GameObject("SdkCallbacks");
 			DontDestroyOnLoad(go);
 			instance = go.AddComponent<SdkCallbacks>();

@@ -495,9 +495,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>Instantiate: clones a GameObject hierarchy, each component by MemberwiseClone, with serialized
-		/// references into the hierarchy (also in arrays and lists) remapped to the clones; UnityEvents are copied.</summary>
+		/// references into the hierarchy (also in arrays and lists) remapped to the clones; UnityEvents are copied,
+		/// their listeners on objects of the hierarchy retargeted to the clones.</summary>
 		internal static Object Clone(Object original)
 		{
+			if (original == null)
+			{
+				throw new ArgumentException("The Object you want to instantiate is null.");
+			}
 			var source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
 			{
@@ -568,7 +573,8 @@ namespace UnityEngine
 			}
 			if (value is Events.UnityEventBase e)
 			{
-				return e.Copy();
+				// As Unity does with persistent listeners: a call on an object of the copied hierarchy goes to its copy.
+				return e.Copy(d => d.Target is Object target && map.TryGetValue(target, out var copy) ? Delegate.CreateDelegate(d.GetType(), copy, d.Method) : d);
 			}
 			if (value is Array array)
 			{

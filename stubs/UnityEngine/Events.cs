@@ -18,10 +18,11 @@ namespace UnityEngine.Events
 		protected Delegate[] Calls() => listeners.ToArray();
 		public void RemoveAllListeners() => listeners.Clear();
 
-		internal UnityEventBase Copy()
+		/// <summary>A copy for a clone; remap gives each listener's replacement (Instantiate retargets calls into the copied hierarchy).</summary>
+		internal UnityEventBase Copy(Func<Delegate, Delegate> remap)
 		{
 			var copy = (UnityEventBase)MemberwiseClone();
-			copy.listeners = new List<Delegate>(listeners);
+			copy.listeners = listeners.ConvertAll(d => remap(d));
 			return copy;
 		}
 	}

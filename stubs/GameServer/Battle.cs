@@ -1,0 +1,552 @@
+// Plain stand-in for the game's server (the real server is not rebuilt): the battle requests.
+// PvP and arena searches (always matched with a bot), proving-grounds fights, the arena run, the
+// game room's rounds against the bot, replays, emotes and what a player earns after a battle. The
+// round rule itself is in BattleRules.cs.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Sfs2X.Entities.Data;
+
+namespace GameServer
+{
+	public partial class Player
+	{
+		public int ArenaWins, ArenaLoses;
+		public bool ArenaLastMatchWon;
+	}
+
+	/// <summary>
+	/// A player and a bot (Sides[0], Sides[1]) and, once confirmed, their game room: one game at a
+	/// time, replays in the same room. GameType is the client's enum name: "PG", "PvP" or "Arena".
+	/// </summary>
+	public class Match
+	{
+		public string GameType;
+		public Session Session;
+		public Fighter[] Sides;
+		public GameRoom Room;
+		public int EncounterIndex = -1, Game, Round;
+		/// <summary>SeriesOver: PvP and arena play best of three, then no replay is taken.</summary>
+		public bool InGame, ReplayPending, SeriesOver;
+
+		public Fighter Player => Sides[0];
+
+		public Fighter Bot => Sides[1];
+	}
+
+	public partial class Server
+	{
+		public const int PlayerHealth = 100, PlayerEnergy = 50;
+		public const int EarnWin = 50, EarnDraw = 25, EarnLoss = 10;
+		/// <summary>Play2 asks for more than 3000 scrap and says the arena costs 100.</summary>
+		public const int ArenaMinScrap = 3000, ArenaPrice = 100, ArenaMaxWins = 12, ArenaMaxLoses = 3, ArenaWinScrap = 150;
+
+		private static readonly string[] BotAliases = { "Rustbucket", "Scrap Queen", "Sprocket", "Tin Tom", "Bolt" };
+
+		/// <summary>How long a PvP or arena search takes to find its bot.</summary>
+		public int BotMatchDelayMs { get; set; } = 2000;
+
+		/// <summary>How long the bot takes to play each round.</summary>
+		public int BotPlayDelayMs { get; set; } = 2500;
+
+		/// <summary>
+		/// Between match.replay and the next game's pushes: the client first reloads BattleScene
+		/// (about 1.5 s of overlay), and until then the old scene's receivers would take them.
+		/// </summary>
+		public int ReplayDelayMs { get; set; } = 3000;
+
+		private readonly Dictionary<Session, Match> matches = new Dictionary<Session, Match>();
+		private readonly Dictionary<Session, (string Type, int Id)> searches = new Dictionary<Session, (string, int)>();
+		private int nextSearchId;
+		private int nextBotId;
+
+		partial void RegisterBattleHandlers()
+		{
+			On("match.join", (s, a) => Search(s, "PvP"));
+			On("arena_match.join_arena", (s, a) => Search(s, "Arena"));
+			On("match.cancel_searching", (s, a) => searches.Remove(s));
+			On("arena_match.cancel_searching_arena", (s, a) => searches.Remove(s));
+			On("match.play_against_robot", (s, a) => MatchBot(s, "PvP", searches.TryGetValue(s, out var x) ? x.Id : -1));
+			On("match.confirm", Confirm);
+			On("match.cancel_opponent", (s, a) => LeaveMatch(s));
+			On("match.replay", Replay);
+			On("proving_grounds.fight_encounter", FightEncounter);
+			On("game.play", Play);
+			On("game.quit", (s, a) => LeaveMatch(s));
+			On("emote.send", Emote);
+			On("arena.get_arena_info", (s, a) => SendArenaInfo(s));
+			On("arena.enter_arena", EnterArena);
+			On("arena.arena_forfeit", ForfeitArena);
+			On("arena.claim_rewards", ClaimArenaRewards);
+			SessionClosed += s =>
+			{
+				searches.Remove(s);
+				LeaveMatch(s);
+			};
+		}
+
+		private Match MatchOf(Session s) => matches.TryGetValue(s, out var m) ? m : null;
+
+		private static ISFSArray ToArray(List<ISFSObject> records)
+		{
+			var array = SFSArray.NewInstance();
+			records.ForEach(array.AddSFSObject);
+			return array;
+		}
+
+		private void SendResult(Match m, ISFSObject playResult)
+		{
+			Send(m.Session, "game.play", Obj("roomId", m.Room.Id, "playresult", playResult), m.Room);
+		}
+
+		private void Search(Session s, string type)
+		{
+			if (type == "Arena" && (!s.Player.InArena || ArenaRunOver(s.Player)))
+			{
+				Log(s, "  refused: no arena run open");
+				return;
+			}
+			LeaveMatch(s);
+			int id = ++nextSearchId;
+			searches[s] = (type, id);
+			Schedule(BotMatchDelayMs, () => MatchBot(s, type, id));
+		}
+
+		/// <summary>
+		/// Ends a search still open with a bot of about the player's rank: PvP shows
+		/// match.opponent_found and waits for match.confirm, the arena starts at once.
+		/// </summary>
+		private void MatchBot(Session s, string type, int searchId)
+		{
+			if (!searches.TryGetValue(s, out var search) || search != (type, searchId))
+			{
+				return;
+			}
+			searches.Remove(s);
+			string portrait = Seed.Characters.Count > 0 ? Seed.Characters[Random.Next(Seed.Characters.Count)] : "goldie";
+			var bot = NewBot(BotAliases[Random.Next(BotAliases.Length)], portrait, Math.Max(1, s.Player.RankNum + Random.Next(-2, 3)), 0);
+			var m = matches[s] = new Match { GameType = type, Session = s, Sides = new[] { Human(s), bot } };
+			if (type == "PvP")
+			{
+				Send(s, "match.opponent_found", Obj("name", bot.Alias, "portrait", bot.Portrait, "rank", bot.Rank));
+			}
+			else
+			{
+				StartMatch(m);
+			}
+		}
+
+		private void Confirm(Session s, ISFSObject args)
+		{
+			var m = MatchOf(s);
+			if (m == null || m.Room != null)
+			{
+				Log(s, "  ignored: no opponent to confirm");
+				return;
+			}
+			Send(s, "match.confirm", Obj("result", true));
+			StartMatch(m);
+		}
+
+		/// <summary>{ encounterIndex }: a bot with the encounter's name, portrait, HP, MP, behavior and item.</summary>
+		private void FightEncounter(Session s, ISFSObject args)
+		{
+			int index = args.GetInt("encounterIndex");
+			if (index < 0 || index >= Seed.Encounters.Count || index > s.Player.EncountersPassed)
+			{
+				Log(s, "  refused: encounter " + index + " is not open");
+				return;
+			}
+			LeaveMatch(s);
+			var e = Seed.ToSFSObject(Seed.Encounters[index]);
+			var bot = NewBot(e.GetUtfString("name"), e.GetUtfString("portrait"), 0, e.GetInt("item"));
+			bot.Name = bot.Alias == s.Player.Name ? bot.Alias + " (bot)" : bot.Alias;
+			bot.StartHealth = e.GetInt("HP");
+			bot.StartEnergy = e.GetInt("MP");
+			bot.Behavior = e.GetUtfString("behavior");
+			var taunts = e.GetSFSObject("taunts");
+			foreach (var key in taunts?.GetKeys() ?? new string[0])
+			{
+				bot.Taunts.AddRange(taunts.GetSFSArray(key).OfType<string>());
+			}
+			StartMatch(matches[s] = new Match { GameType = "PG", Session = s, EncounterIndex = index, Sides = new[] { Human(s), bot } });
+		}
+
+		private Fighter Human(Session s)
+		{
+			var p = s.Player;
+			var f = new Fighter { Session = s, Name = p.Name, Alias = p.Alias, Portrait = p.Portrait, Rank = p.RankNum, StartHealth = PlayerHealth, StartEnergy = PlayerEnergy };
+			f.Build.AddRange(p.Build.Select(p.FindItem).Where(item => item != null));
+			return f;
+		}
+
+		/// <summary>A bot's build: a random weapon, shield, recharger and any item, plus extraItem when not 0.</summary>
+		private Fighter NewBot(string alias, string portrait, int rank, int extraItem)
+		{
+			var bot = new Fighter { Name = "bot-" + (++nextBotId), Alias = alias, Portrait = portrait, Rank = rank, Behavior = "balanced", StartHealth = PlayerHealth, StartEnergy = PlayerEnergy };
+			var ids = Seed.ItemTemplates.Select(t => t.GetProperty("id").GetInt32()).ToList();
+			foreach (int kind in new[] { 0, 1, 2, -1 })
+			{
+				var pick = ids.FindAll(id => kind < 0 || Math.Min(id / 100, 3) == kind);
+				if (pick.Count > 0)
+				{
+					bot.Build.Add(NewItem(pick[Random.Next(pick.Count)], bot.Name + "-item-" + bot.Build.Count));
+				}
+			}
+			if (extraItem != 0)
+			{
+				bot.Build.Add(NewItem(extraItem, bot.Name + "-item-" + bot.Build.Count));
+			}
+			return bot;
+		}
+
+		/// <summary>
+		/// Joins the player to a game room { isBot, gamesPlayed }, pushes the battle build
+		/// (inventory.get_current_battle_build) and answers match.join with what
+		/// BattleHatSettings reads; then the first game starts.
+		/// </summary>
+		private void StartMatch(Match m)
+		{
+			m.Room = CreateRoom(m.GameType + " game", true, Obj("isBot", true, "gamesPlayed", 0));
+			m.Room.Name += " " + m.Room.Id;
+			JoinRoom(m.Session, m.Room);
+			Send(m.Session, "inventory.get_current_battle_build", Obj("build", ToArray(m.Player.Build)));
+			Send(m.Session, "match.join", Obj("gameType", m.GameType, "opponentPortait", m.Bot.Portrait, "opponentAlias", m.Bot.Alias, "ownRank", m.Player.Rank, "oppRank", m.Bot.Rank));
+			StartGame(m);
+		}
+
+		/// <summary>
+		/// Pushes what BattleScene reads once loaded (they wait in the client's command queue):
+		/// game.game_type, game.opponent_info, then game.play GameBegin with both sides' vitals.
+		/// </summary>
+		private void StartGame(Match m)
+		{
+			m.ReplayPending = false;
+			if (MatchOf(m.Session) != m)
+			{
+				return;
+			}
+			m.Game++;
+			m.Round = 1;
+			m.InGame = true;
+			SetRoomVariables(m.Room, Obj("gamesPlayed", m.Game));
+			var vitals = SFSArray.NewInstance();
+			foreach (var f in m.Sides)
+			{
+				BattleRules.Reset(f);
+				vitals.AddSFSObject(Obj("playerName", f.Name, "health", f.Health, "energy", f.Energy));
+			}
+			Send(m.Session, "game.game_type", Obj("gameType", m.GameType), m.Room);
+			Send(m.Session, "game.opponent_info", Obj("opponentName", m.Bot.Name, "opponentBuild", ToArray(m.Bot.Build), "opponentPortait", m.Bot.Portrait, "opponentAlias", m.Bot.Alias), m.Room);
+			SendResult(m, Obj("type", "GameBegin", "vitals", vitals));
+			ScheduleBot(m);
+		}
+
+		/// <summary>The bot plays a random playable item BotPlayDelayMs into each round (game.opp_play).</summary>
+		private void ScheduleBot(Match m)
+		{
+			int game = m.Game, round = m.Round;
+			Schedule(BotPlayDelayMs, () =>
+			{
+				if (m.InGame && m.Game == game && m.Round == round)
+				{
+					m.Bot.Play = BattleRules.ChooseBotPlay(m.Bot, Random);
+					Send(m.Session, "game.opp_play", Obj("roomId", m.Room.Id), m.Room);
+					ResolveIfPlayed(m);
+				}
+			});
+		}
+
+		/// <summary>{ itemIndex }: PlaySuccess or PlayFailure { error }; -100 passes the round unanswered.</summary>
+		private void Play(Session s, ISFSObject args)
+		{
+			var m = MatchOf(s);
+			if (m == null || !m.InGame)
+			{
+				Log(s, "  ignored: no game running");
+				return;
+			}
+			int index = args.GetInt("itemIndex");
+			string error = m.Player.Play != null ? "Already played this round" : index == BattleRules.NoPlay ? null : BattleRules.CanPlay(m.Player, index);
+			if (error != null)
+			{
+				SendResult(m, Obj("type", "PlayFailure", "error", error));
+				return;
+			}
+			m.Player.Play = index;
+			if (index != BattleRules.NoPlay)
+			{
+				SendResult(m, Obj("type", "PlaySuccess"));
+			}
+			ResolveIfPlayed(m);
+		}
+
+		/// <summary>Once both sides played: RoundResolve { playerPlays, commands }, or the game's end.</summary>
+		private void ResolveIfPlayed(Match m)
+		{
+			Fighter a = m.Player, b = m.Bot;
+			if (a.Play == null || b.Play == null)
+			{
+				return;
+			}
+			var plays = SFSArray.NewInstance();
+			plays.AddSFSObject(Obj("playerName", a.Name, "itemIndex", a.Play.Value));
+			plays.AddSFSObject(Obj("playerName", b.Name, "itemIndex", b.Play.Value));
+			var resolve = Obj("playerPlays", plays, "commands", BattleRules.Resolve(m.Sides, m.Round, Random));
+			a.Play = b.Play = null;
+			if (a.Health > 0 && b.Health > 0 && m.Round < BattleRules.MaxRounds)
+			{
+				resolve.PutUtfString("type", "RoundResolve");
+				SendResult(m, resolve);
+				m.Round++;
+				ScheduleBot(m);
+				return;
+			}
+			bool draw = a.Health == b.Health || (a.Health <= 0 && b.Health <= 0);
+			EndGame(m, draw ? null : a.Health > b.Health ? a : b, resolve);
+		}
+
+		/// <summary>
+		/// GameEnd { roundResolve, playerWon, result }, game.battle_earn and the scrap. PvP moves
+		/// the rank a star, the proving grounds give their rewards (or reward.no_reward), the end
+		/// of an arena series counts in the run; a finished PvP series sends game.quit, as if the
+		/// opponent left, so that the end screen disables replay.
+		/// </summary>
+		private void EndGame(Match m, Fighter winner, ISFSObject resolve)
+		{
+			var s = m.Session;
+			var p = s.Player;
+			bool won = winner == m.Player, lost = winner == m.Bot;
+			int earn = won ? EarnWin : lost ? EarnLoss : EarnDraw;
+			m.InGame = false;
+			if (winner != null)
+			{
+				winner.GameWins++;
+			}
+			m.SeriesOver = m.GameType != "PG" && (winner?.GameWins >= 2 || (m.GameType == "PvP" && m.Game >= 3));
+			p.Scrap += earn;
+			SendResult(m, Obj("type", "GameEnd", "roundResolve", resolve, "playerWon", winner?.Name ?? string.Empty, "result", winner != null ? "Win" : "Draw"));
+			Send(s, "game.battle_earn", Obj("scrap", earn), m.Room);
+			if (won)
+			{
+				AdvanceQuests(s, 1, 1);
+			}
+			if (m.GameType == "PvP")
+			{
+				// A win adds a star and, past the rank's stars, moves a rank up; a loss takes a star.
+				int stars = Seed.Ranks.Find(r => r.Num == p.RankNum)?.Stars ?? 5;
+				p.RankStars = Math.Max(0, p.RankStars + (won ? 1 : lost ? -1 : 0));
+				if (p.RankStars > stars && p.RankNum > 1)
+				{
+					p.RankNum--;
+					p.RankStars = 1;
+				}
+				p.RankStars = Math.Min(p.RankStars, stars);
+				Send(s, "ranks.get_current_rank", Obj("rank", Obj("num", p.RankNum, "stars", p.RankStars)));
+				if (won)
+				{
+					AdvanceQuests(s, 6, 1);
+				}
+			}
+			else if (m.GameType == "PG")
+			{
+				ProvingGroundsRewards(s, m.EncounterIndex, won);
+			}
+			else if (m.SeriesOver)
+			{
+				ArenaSeriesEnded(s, won);
+			}
+			SendScrap(s);
+			if (m.SeriesOver && m.GameType == "PvP")
+			{
+				Send(s, "game.quit", Obj("roomId", m.Room.Id), m.Room);
+			}
+		}
+
+		/// <summary>
+		/// The first win over the next encounter advances encountersPassed and gives what the
+		/// rewards preview shows: reward.scrap, reward.portrait (the encounter's portrait, unless
+		/// already unlocked) and reward.item. Else reward.no_reward ends the end screen's rewards.
+		/// </summary>
+		private void ProvingGroundsRewards(Session s, int index, bool won)
+		{
+			var p = s.Player;
+			var e = Seed.ToSFSObject(Seed.Encounters[index]);
+			bool any = false;
+			if (won && index == p.EncountersPassed)
+			{
+				p.EncountersPassed++;
+				Send(s, "proving_grounds.get_encounters_passed", Obj("encountersPassed", p.EncountersPassed));
+				AdvanceQuests(s, 3, 1);
+				if (e.GetInt("scrap") > 0)
+				{
+					p.Scrap += e.GetInt("scrap");
+					Send(s, "reward.scrap", Obj("scrap", e.GetInt("scrap")));
+					any = true;
+				}
+				if (UnlockPortrait(s, e.GetUtfString("portrait")))
+				{
+					Send(s, "reward.portrait", Obj("portrait", e.GetUtfString("portrait")));
+					any = true;
+				}
+				if (e.ContainsKey("item"))
+				{
+					var item = NewItem(e.GetInt("item"));
+					p.Items.Add(item);
+					Send(s, "reward.item", Obj("item", item));
+					any = true;
+				}
+			}
+			if (!any)
+			{
+				Send(s, "reward.no_reward", Obj());
+			}
+		}
+
+		/// <summary>
+		/// { replay: true } after a game (the bot always agrees): match.replay, and the next game
+		/// starts ReplayDelayMs later in the same room. The client also sends replay false, e.g.
+		/// when its replay button is set up; that is ignored.
+		/// </summary>
+		private void Replay(Session s, ISFSObject args)
+		{
+			var m = MatchOf(s);
+			if (m?.Room == null || !args.GetBool("replay") || m.InGame || m.ReplayPending)
+			{
+				return;
+			}
+			if (m.SeriesOver)
+			{
+				Log(s, "  refused: the series is over");
+				return;
+			}
+			m.ReplayPending = true;
+			Send(s, "match.replay", Obj("replay", true), m.Room);
+			Schedule(ReplayDelayMs, () => StartGame(m));
+		}
+
+		/// <summary>
+		/// game.quit, match.cancel_opponent, a new search or fight, or a closed connection: leaves
+		/// the room (a game still running is simply dropped); in the arena an unfinished series
+		/// counts as lost, and arena.get_arena_info is pushed for the arena scene that follows.
+		/// </summary>
+		private void LeaveMatch(Session s)
+		{
+			var m = MatchOf(s);
+			searches.Remove(s);
+			if (m == null)
+			{
+				return;
+			}
+			matches.Remove(s);
+			m.InGame = false;
+			if (m.Room != null && m.Room.Members.Contains(s))
+			{
+				LeaveRoom(s, m.Room);
+			}
+			if (m.Room != null && m.GameType == "Arena")
+			{
+				if (!m.SeriesOver)
+				{
+					ArenaSeriesEnded(s, false);
+				}
+				SendArenaInfo(s);
+			}
+		}
+
+		/// <summary>{ name }: the bot answers a second later, in the proving grounds with a taunt (emote.say).</summary>
+		private void Emote(Session s, ISFSObject args)
+		{
+			var m = MatchOf(s);
+			string name = args.GetUtfString("name") ?? string.Empty;
+			Schedule(1000, () =>
+			{
+				if (m?.Room != null && MatchOf(s) == m)
+				{
+					var taunts = m.Bot.Taunts;
+					Send(s, taunts.Count > 0 ? "emote.say" : "emote.show", taunts.Count > 0 ? Obj("text", taunts[Random.Next(taunts.Count)]) : Obj("name", name), m.Room);
+				}
+			});
+		}
+
+		private static bool ArenaRunOver(Player p) => p.InArena && (p.ArenaWins >= ArenaMaxWins || p.ArenaLoses >= ArenaMaxLoses);
+
+		private void SendArenaInfo(Session s)
+		{
+			var p = s.Player;
+			Send(s, "arena.get_arena_info", Obj("inArena", p.InArena, "wins", p.ArenaWins, "loses", p.ArenaLoses, "lastMatchWon", p.ArenaLastMatchWon, "rewardsReady", ArenaRunOver(p)));
+		}
+
+		private void ArenaSeriesEnded(Session s, bool won)
+		{
+			var p = s.Player;
+			if (p.InArena)
+			{
+				p.ArenaLastMatchWon = won;
+				p.ArenaWins = Math.Min(ArenaMaxWins, p.ArenaWins + (won ? 1 : 0));
+				p.ArenaLoses = Math.Min(ArenaMaxLoses, p.ArenaLoses + (won ? 0 : 1));
+				AdvanceQuests(s, 4, 1);
+			}
+		}
+
+		/// <summary>
+		/// Opens a run for ArenaPrice when the player has more than ArenaMinScrap (one already in a
+		/// run just enters). A refusal sends only the scrap: arena.enter_arena would open the scene.
+		/// </summary>
+		private void EnterArena(Session s, ISFSObject args)
+		{
+			var p = s.Player;
+			if (!p.InArena && p.Scrap <= ArenaMinScrap)
+			{
+				Log(s, "  refused: " + p.Scrap + " scrap, more than " + ArenaMinScrap + " needed");
+			}
+			else if (!p.InArena)
+			{
+				p.Scrap -= ArenaPrice;
+				p.InArena = true;
+				p.ArenaWins = p.ArenaLoses = 0;
+				p.ArenaLastMatchWon = false;
+			}
+			SendScrap(s);
+			if (p.InArena)
+			{
+				Send(s, "arena.enter_arena", Obj("result", true));
+			}
+		}
+
+		private void ForfeitArena(Session s, ISFSObject args)
+		{
+			if (s.Player.InArena)
+			{
+				searches.Remove(s);
+				s.Player.ArenaLoses = ArenaMaxLoses;
+				s.Player.ArenaLastMatchWon = false;
+			}
+			SendArenaInfo(s);
+		}
+
+		/// <summary>
+		/// A finished run pays ArenaWinScrap a win (reward.scrap), closes and answers
+		/// arena.rewards_received. No item: the arena scene drops reward.item.
+		/// </summary>
+		private void ClaimArenaRewards(Session s, ISFSObject args)
+		{
+			var p = s.Player;
+			if (!ArenaRunOver(p))
+			{
+				Log(s, "  refused: the arena run is not over");
+				return;
+			}
+			int scrap = p.ArenaWins * ArenaWinScrap;
+			p.InArena = false;
+			p.ArenaWins = p.ArenaLoses = 0;
+			if (scrap > 0)
+			{
+				p.Scrap += scrap;
+				Send(s, "reward.scrap", Obj("scrap", scrap));
+				SendScrap(s);
+			}
+			Send(s, "arena.rewards_received", Obj("scrap", scrap));
+		}
+	}
+}
