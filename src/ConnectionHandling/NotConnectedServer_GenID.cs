@@ -18,7 +18,8 @@ public class NotConnectedServer_GenID : HandlerState
 		// show connecting popup
 		Singleton<ConnectionHandler>.Instance.ShowConnectingPopup();
 
-		// connection to server.
+		// connection to server; a connection left open by Disable is dropped first.
+		Singleton<Server>.Instance.Disconnect();
 		ServerOpts so = Singleton<ConnectionHandler>.Instance.ServerOpts;
 		Singleton<Server>.Instance.Connect( so.ServerIP, so.ServerPort );
 	}

@@ -398,7 +398,8 @@ namespace GameServer
 			string name = (p.GetUtfString(Protocol.KeyUserName) ?? string.Empty).Trim();
 			var loginParams = p.GetSFSObject(Protocol.KeyParams) ?? SFSObject.NewInstance();
 			Log(session, "> login zone=" + zone + " user=" + name + " " + loginParams.GetDump(false));
-			if (session.Player != null)
+			// The same user logging in again on its session (after a resumed connection) is accepted.
+			if (session.Player != null && session.Player.Name != name)
 			{
 				LoginError(session, "Already logged in", 6);
 				return;

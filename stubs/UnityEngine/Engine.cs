@@ -117,10 +117,7 @@ namespace UnityEngine
 		/// <summary>Loads a scene now: destroys all but DontDestroyOnLoad objects, builds it with SceneBuilder, sends OnLevelWasLoaded.</summary>
 		public static void LoadScene(string name)
 		{
-			foreach (var root in objects.Where(o => o.transform.parent == null && !o.dontDestroy).ToArray())
-			{
-				DestroyNow(root);
-			}
+			DestroyNow(objects.Where(o => o.transform.parent == null && !o.dontDestroy).ToArray());
 			pendingDestroy.RemoveAll(d => d.obj.destroyed);
 			if (!levels.Contains(name))
 			{
@@ -174,10 +171,7 @@ namespace UnityEngine
 		/// <summary>Destroys everything (DontDestroyOnLoad too); clears time, input, pending loads, caches (PlayerPrefs stay in their file).</summary>
 		public static void Reset()
 		{
-			foreach (var root in objects.Where(o => o.transform.parent == null).ToArray())
-			{
-				DestroyNow(root);
-			}
+			DestroyNow(objects.Where(o => o.transform.parent == null).ToArray());
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
@@ -448,36 +442,17 @@ namespace UnityEngine
 		}
 
 		/// <summary>Destroys now: OnDisable and OnDestroy (if awoken), children first; the object then equals null.</summary>
-		internal static void DestroyNow(Object obj)
+		internal static void DestroyNow(params Object[] doomedRoots)
 		{
-			if ((object)obj == null || obj.destroyed)
+			// Every OnDisable/OnDestroy runs before any of the doomed objects is gone, so an OnDestroy can still
+			// reach the other objects of a scene that is unloading.
+			var doomed = new List<Object>();
+			var seen = new HashSet<Object>(ReferenceEqualityComparer.Instance);
+			foreach (var obj in doomedRoots)
 			{
-				return;
+				Collect(obj, doomed, seen);
 			}
-			if (obj is GameObject go)
-			{
-				foreach (Transform child in go.transform)
-				{
-					DestroyNow(child.gameObject);
-				}
-				foreach (var c in go.components.ToArray())
-				{
-					DestroyComponent(c);
-				}
-				go.transform.parentTransform?.children.Remove(go.transform);
-				objects.Remove(go);
-			}
-			else if (obj is Component c && !(c is Transform))
-			{
-				DestroyComponent(c);
-				c.go?.components.Remove(c);
-			}
-			obj.destroyed = true;
-		}
-
-		static void DestroyComponent(Component c)
-		{
-			if (c is MonoBehaviour b && !b.destroyed)
+			foreach (var b in doomed.OfType<MonoBehaviour>())
 			{
 				if (b.enableSent)
 				{
@@ -489,9 +464,51 @@ namespace UnityEngine
 				{
 					Send(b, "OnDestroy");
 				}
-				behaviours.Remove(b);
 			}
-			c.destroyed = true;
+			foreach (var obj in doomed)
+			{
+				if (obj is GameObject go)
+				{
+					go.transform.parentTransform?.children.Remove(go.transform);
+					objects.Remove(go);
+				}
+				else if (obj is Component c)
+				{
+					c.go?.components.Remove(c);
+					if (c is MonoBehaviour b)
+					{
+						behaviours.Remove(b);
+					}
+				}
+				obj.destroyed = true;
+			}
+		}
+
+		static void Collect(Object obj, List<Object> doomed, HashSet<Object> seen)
+		{
+			if ((object)obj == null || obj.destroyed || !seen.Add(obj))
+			{
+				return;
+			}
+			if (obj is GameObject go)
+			{
+				foreach (Transform child in go.transform)
+				{
+					Collect(child.gameObject, doomed, seen);
+				}
+				foreach (var c in go.components)
+				{
+					if (seen.Add(c))
+					{
+						doomed.Add(c);
+					}
+				}
+			}
+			else if (obj is Transform)
+			{
+				return;
+			}
+			doomed.Add(obj);
 		}
 
 		/// <summary>Instantiate: clones a GameObject hierarchy, each component by MemberwiseClone, with serialized

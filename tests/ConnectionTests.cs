@@ -1,0 +1,169 @@
+using ConnectionHandling;
+using Sfs2X.Core;
+using UnityEngine;
+using Xunit;
+
+public class ConnectionTests
+{
+	[Fact]
+	public void ServerDownGivesTheConnectFailurePopupWhoseRetryConnectsOnceItIsUp()
+	{
+		using (var game = new GameRun(serverUp: false))
+		{
+			game.TutorialSeen();
+			game.Load("MainScene");
+			game.Tap("GuestLoginButton");
+			Assert.True(game.Until(() => game.PopupText()?.Contains("could not connect to server") == true), "no failure popup");
+			Assert.False(GameRun.Online);
+			game.GameServer.Start(game.Port);
+			game.Tap("OkButton");
+			Assert.True(game.Until(() => GameRun.Online), "the retry did not connect");
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
+	public void ServerStoppingGivesTheDisconnectedPopupWhoseRetryGoesBackToTheIntroOnline()
+	{
+		using (var game = new GameRun().ShopTipsSeen().LoginAsGuest())
+		{
+			game.Tap("InventoryButton");
+			game.Tap("InventoryBuilding");
+			Assert.True(game.Until(() => Application.loadedLevelName == "NewInventoryScene", 3f), "no inventory scene");
+			game.GameServer.Stop();
+			Assert.True(game.Until(() => game.PopupText()?.Contains("Disconnected from server") == true), "no disconnected popup");
+			Assert.False(GameRun.Online);
+			game.GameServer.Start(game.Port);
+			game.Tap("OkButton");
+			Assert.True(game.Until(() => Application.loadedLevelName == "MainScene" && GameRun.Online), "not back online in MainScene");
+			Assert.Equal(MainSceneState.Intro, game.Screen());
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
+	public void APauseOfMoreThanThirtySecondsDisconnectsAShortOneDoesNot()
+	{
+		using (var game = new GameRun().LoginAsGuest())
+		{
+			game.Type("pause 5");
+			game.Run(1f);
+			Assert.True(GameRun.Online);
+			Assert.Null(game.PopupText());
+			game.Type("pause 31");
+			Assert.True(game.Until(() => game.PopupText()?.Contains("Disconnected from server") == true), "no disconnected popup");
+			Assert.False(GameRun.Online);
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
+	public void ConnectionIssuesShowTheBadConnectionIndicatorUntilResumed()
+	{
+		using (var game = new GameRun().LoginAsGuest())
+		{
+			// The SmartFox stand-in never retries, so its events go through Server's queue as SmartFox's do.
+			Singleton<Server>.Instance.Send(new InternalCommand(SFSEvent.CONNECTION_RETRY));
+			game.Run(0.5f);
+			var indicator = game.Find("Canvas/ConnectionIndicator(Clone)").transform.ToRect();
+			Assert.Equal(0f, indicator.anchoredPosition.y);
+			Assert.False(GameRun.Online);
+			Singleton<Server>.Instance.Send(new InternalCommand(SFSEvent.CONNECTION_RESUME));
+			game.Run(0.5f);
+			Assert.True(indicator.anchoredPosition.y > 0f, "the indicator stayed");
+			Assert.True(game.Until(() => GameRun.Online, 3f), "not online after the resume");
+			Assert.Null(game.PopupText());
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
+	public void GameCenterLogsInAsItsPlayerAndAgainByItselfInTheNextSession()
+	{
+		using (GameRunSteps.Env(("GAMECENTER_PLAYER_ID", "G:1234"), ("GAMECENTER_PLAYER_ALIAS", "Ada")))
+		{
+			string prefs;
+			using (var game = new GameRun().TutorialSeen().IPhone())
+			{
+				game.Load("MainScene");
+				game.Tap("gamecenterLogIn");
+				Assert.True(game.Until(() => GameRun.Online), "not online");
+				Assert.True(ConnectionHandler.Instance.PlayerOpts.IsGameCenter);
+				Assert.NotNull(game.GameServer.FindSession("G:1234"));
+				Assert.True(game.Until(() => game.Text("Intro/PlayerName") == "Hello, Ada"));
+				prefs = game.SavedPrefs();
+				game.AssertNoExceptions();
+			}
+			using (var game = new GameRun().WithPrefs(prefs).IPhone())
+			{
+				game.Load("MainScene");
+				Assert.True(game.Until(() => GameRun.Online && ConnectionHandler.Instance.PlayerOpts.IsGameCenter), "not online again");
+				Assert.NotNull(game.GameServer.FindSession("G:1234"));
+				game.Run(1f);
+				Assert.True(GameRun.Online);
+				Assert.Null(game.PopupText());
+				game.AssertNoExceptions();
+			}
+		}
+	}
+
+	[Fact]
+	public void WithoutGameCenterItsErrorShowsAndTheGuestLoginStillWorks()
+	{
+		using (GameRunSteps.Env(("GAMECENTER_PLAYER_ID", null), ("GAMECENTER_PLAYER_ALIAS", null)))
+		using (var game = new GameRun().TutorialSeen().IPhone())
+		{
+			game.Load("MainScene");
+			game.Tap("gamecenterLogIn");
+			Assert.True(game.Until(() => game.PopupText()?.Contains("Game Center Logging Error") == true), "no Game Center error popup");
+			Assert.False(GameRun.Online);
+			game.Tap("OkButton");
+			game.Tap("GuestLoginButton");
+			Assert.True(game.Until(() => GameRun.Online), "the guest login failed after the Game Center error");
+			Assert.False(ConnectionHandler.Instance.PlayerOpts.IsGameCenter);
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
+	public void TheGuestIsOnlineAgainAfterPlayingTheTutorialFromTheIntro()
+	{
+		using (var game = new GameRun().ShopTipsSeen().LoginAsGuest())
+		{
+			game.Tap("TutorialButton");
+			game.Tap("OkButton");
+			Assert.True(game.Until(() => Application.loadedLevelName == "BattleScene", 20f), "no tutorial battle");
+			game.Get<RoomChanges>().Quit();
+			Assert.True(game.Until(() => Application.loadedLevelName == "MainScene", 5f), "not back in MainScene");
+			Assert.True(game.Until(() => GameRun.Online), "not online after the tutorial");
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
+	public void SocialLoginLogsInAsItsUserAndWithoutOneStaysOnTheLoginPanel()
+	{
+		using (GameRunSteps.Env(("SHARESDK_USER_ID", "wx-42"), ("SHARESDK_USER_NAME", "Lin")))
+		using (var game = new GameRun().TutorialSeen())
+		{
+			game.Load("MainScene");
+			game.Tap("WeChatLoginButton");
+			Assert.True(game.Until(() => GameRun.Online), "not online");
+			Assert.Equal("wx-42", ConnectionHandler.Instance.PlayerOpts.Username);
+			Assert.NotNull(game.GameServer.FindSession("wx-42"));
+			Assert.True(game.Until(() => game.Text("Intro/PlayerName") == "Hello, Lin"));
+			game.AssertNoExceptions();
+		}
+		using (GameRunSteps.Env(("SHARESDK_USER_ID", null), ("SHARESDK_USER_NAME", null)))
+		using (var game = new GameRun().TutorialSeen())
+		{
+			game.Load("MainScene");
+			game.Tap("WeChatLoginButton");
+			game.Run(2f);
+			Assert.False(GameRun.Online);
+			Assert.False(game.Get<PopupWithProgress>() != null, "the connecting popup stayed");
+			Assert.True(game.Shown("WeChatLoginButton"), "the login panel went away");
+			game.AssertNoExceptions();
+		}
+	}
+}
