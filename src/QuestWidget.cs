@@ -136,6 +136,12 @@ public class QuestWidget : MonoBehaviour, ICommandReceiver
                     return true;
                 }
             }
+            // Progress and completion of this widget's quest are shown as they arrive; the service
+            // takes the command as well.
+            if (cmd.Cmd == "daily_quest.update_progress" && QuestData != null && QuestData.ID.Equals((string)cmd.Params["id"]))
+                Progress.Current = (int)cmd.Params["progress"];
+            if (cmd.Cmd == "daily_quest.complete_quest" && QuestData != null && QuestData.ID.Equals((string)cmd.Params["id"]))
+                SetComplete(true);
             if (cmd.Cmd == "daily_quest.claim_reward")
             {
                 // Empty widgets ignore claims, as there is no ID to compare.
