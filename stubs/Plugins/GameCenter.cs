@@ -34,10 +34,7 @@ public static class GameCenterManager
 				result = new ISN_Result(null);
 				Debug.Log("[GameCenter] signed in as " + Player.Id + " (" + Player.Alias + ")");
 			}
-			if (OnAuthFinished != null)
-			{
-				OnAuthFinished(result);
-			}
+			OnAuthFinished?.Invoke(result);
 		});
 	}
 }
@@ -50,11 +47,7 @@ public class ISN_Result
 	}
 
 	public ISN_Error Error { get; private set; }
-
-	public bool IsSucceeded
-	{
-		get { return Error == null; }
-	}
+	public bool IsSucceeded => Error == null;
 }
 
 public class ISN_Error

@@ -69,38 +69,25 @@ namespace UnityEngine.Purchasing
 	{
 		internal readonly List<Product> all = new List<Product>();
 
-		public Product WithID(string id)
-		{
-			return all.Find(p => p.definition.id == id);
-		}
+		public Product WithID(string id) => all.Find(p => p.definition.id == id);
 	}
 
 	public class PurchaseEventArgs
 	{
-		internal PurchaseEventArgs(Product product)
-		{
-			purchasedProduct = product;
-		}
-
+		internal PurchaseEventArgs(Product product) => purchasedProduct = product;
 		public Product purchasedProduct { get; private set; }
 	}
 
 	public class StandardPurchasingModule
 	{
-		public static StandardPurchasingModule Instance()
-		{
-			return new StandardPurchasingModule();
-		}
+		public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
 	}
 
 	public class ConfigurationBuilder
 	{
 		internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
 
-		public static ConfigurationBuilder Instance(StandardPurchasingModule module)
-		{
-			return new ConfigurationBuilder();
-		}
+		public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
@@ -138,33 +125,18 @@ namespace UnityEngine.Purchasing
 		static bool approveNext;
 
 		/// <summary>For tests only: the next purchase is paid instead of declined.</summary>
-		public static void ApproveNextPurchaseForTest()
-		{
-			approveNext = true;
-		}
+		public static void ApproveNextPurchaseForTest() => approveNext = true;
 
-		internal static string PriceOf(string id)
-		{
-			string price;
-			return Prices.TryGetValue(id, out price) ? price : DefaultPrice;
-		}
+		internal static string PriceOf(string id) => Prices.TryGetValue(id, out var price) ? price : DefaultPrice;
 
 		readonly IStoreListener listener;
-		readonly ProductCollection collection = new ProductCollection();
+		internal StoreStandIn(IStoreListener listener) => this.listener = listener;
 
-		internal StoreStandIn(IStoreListener listener)
-		{
-			this.listener = listener;
-		}
-
-		public ProductCollection products
-		{
-			get { return collection; }
-		}
+		public ProductCollection products { get; } = new ProductCollection();
 
 		public void InitiatePurchase(Product product)
 		{
-			if (product == null || !collection.all.Contains(product))
+			if (product == null || !products.all.Contains(product))
 			{
 				listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
 				return;

@@ -52,10 +52,7 @@ namespace cn.sharesdk.unity3d
 					data["nickname"] = string.IsNullOrEmpty(name) ? UserId() : name;
 				}
 				Debug.Log("[ShareSDK] GetUserInfo(" + type + "): " + state);
-				if (showUserHandler != null)
-				{
-					showUserHandler(reqID, state, type, data);
-				}
+				showUserHandler?.Invoke(reqID, state, type, data);
 			});
 		}
 
@@ -70,9 +67,6 @@ namespace cn.sharesdk.unity3d
 			return info;
 		}
 
-		static string UserId()
-		{
-			return Environment.GetEnvironmentVariable("SHARESDK_USER_ID");
-		}
+		static string UserId() => Environment.GetEnvironmentVariable("SHARESDK_USER_ID");
 	}
 }

@@ -49,10 +49,7 @@ namespace Together
 			Report(VideoAdLoadedCallback, string.Empty);
 		}
 
-		public static bool CouldShowAd(string scene)
-		{
-			return preloaded;
-		}
+		public static bool CouldShowAd(string scene) => preloaded;
 
 		public static void ShowAd(string scene)
 		{
@@ -69,40 +66,14 @@ namespace Together
 		}
 
 		/// <summary>No cross-promotion image is ever available.</summary>
-		public static string GetCPImagePath(string scene)
-		{
-			return null;
-		}
+		public static string GetCPImagePath(string scene) => null;
+		public static void ShowCPView(string scene) { }
+		public static void ReportCPClose(string scene) { }
 
-		public static void ShowCPView(string scene)
-		{
-		}
+		public static int GetIntParameterFromAdScene(string scene, string key, int defaultValue) => defaultValue;
+		public static float GetFloatParameterFromAdScene(string scene, string key, float defaultValue) => defaultValue;
+		public static string GetStringParameterFromAdScene(string scene, string key, string defaultValue) => defaultValue;
 
-		public static void ReportCPClose(string scene)
-		{
-		}
-
-		public static int GetIntParameterFromAdScene(string scene, string key, int defaultValue)
-		{
-			return defaultValue;
-		}
-
-		public static float GetFloatParameterFromAdScene(string scene, string key, float defaultValue)
-		{
-			return defaultValue;
-		}
-
-		public static string GetStringParameterFromAdScene(string scene, string key, string defaultValue)
-		{
-			return defaultValue;
-		}
-
-		static void Report(Action<string> callback, string message)
-		{
-			if (callback != null)
-			{
-				callback(message);
-			}
-		}
+		static void Report(Action<string> callback, string message) => callback?.Invoke(message);
 	}
 }

@@ -19,10 +19,7 @@ public static class TalkingDataGA
 	/// <summary>Every call made to the analytics SDK, oldest first.</summary>
 	public static readonly List<string> Calls = new List<string>();
 
-	public static void OnStart(string appId, string channelId)
-	{
-		Record("TalkingDataGA.OnStart", appId, channelId);
-	}
+	public static void OnStart(string appId, string channelId) => Record("TalkingDataGA.OnStart", appId, channelId);
 
 	/// <summary>A stable id for this machine and user: a hash of the machine and user names.</summary>
 	public static string GetDeviceId()
@@ -59,44 +56,19 @@ public class TDGAAccount
 		return new TDGAAccount();
 	}
 
-	public void SetAccountName(string accountName)
-	{
-		TalkingDataGA.Record("TDGAAccount.SetAccountName", accountName);
-	}
-
-	public void SetAccountType(AccountType type)
-	{
-		TalkingDataGA.Record("TDGAAccount.SetAccountType", type);
-	}
+	public void SetAccountName(string accountName) => TalkingDataGA.Record("TDGAAccount.SetAccountName", accountName);
+	public void SetAccountType(AccountType type) => TalkingDataGA.Record("TDGAAccount.SetAccountType", type);
 }
 
 public static class TDGAItem
 {
-	public static void OnPurchase(string item, int number, double priceInVirtualCurrency)
-	{
-		TalkingDataGA.Record("TDGAItem.OnPurchase", item, number, priceInVirtualCurrency);
-	}
-
-	public static void OnUse(string item, int number)
-	{
-		TalkingDataGA.Record("TDGAItem.OnUse", item, number);
-	}
+	public static void OnPurchase(string item, int number, double priceInVirtualCurrency) => TalkingDataGA.Record("TDGAItem.OnPurchase", item, number, priceInVirtualCurrency);
+	public static void OnUse(string item, int number) => TalkingDataGA.Record("TDGAItem.OnUse", item, number);
 }
 
 public static class TDGAVirtualCurrency
 {
-	public static void OnChargeRequest(string orderId, string iapId, double currencyAmount, string currencyType, double virtualCurrencyAmount, string paymentType)
-	{
-		TalkingDataGA.Record("TDGAVirtualCurrency.OnChargeRequest", orderId, iapId, currencyAmount, currencyType, virtualCurrencyAmount, paymentType);
-	}
-
-	public static void OnChargeSuccess(string orderId)
-	{
-		TalkingDataGA.Record("TDGAVirtualCurrency.OnChargeSuccess", orderId);
-	}
-
-	public static void OnReward(double virtualCurrencyAmount, string reason)
-	{
-		TalkingDataGA.Record("TDGAVirtualCurrency.OnReward", virtualCurrencyAmount, reason);
-	}
+	public static void OnChargeRequest(string orderId, string iapId, double currencyAmount, string currencyType, double virtualCurrencyAmount, string paymentType) => TalkingDataGA.Record("TDGAVirtualCurrency.OnChargeRequest", orderId, iapId, currencyAmount, currencyType, virtualCurrencyAmount, paymentType);
+	public static void OnChargeSuccess(string orderId) => TalkingDataGA.Record("TDGAVirtualCurrency.OnChargeSuccess", orderId);
+	public static void OnReward(double virtualCurrencyAmount, string reason) => TalkingDataGA.Record("TDGAVirtualCurrency.OnReward", virtualCurrencyAmount, reason);
 }
