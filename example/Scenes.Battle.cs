@@ -107,6 +107,12 @@ namespace Example
 
 			var timer = Add<PlayTimeLimiter>(canvas, "PlayTimeLimiter");
 			timer.OwnBattleFieldAnimator = field.OwnItem.GetComponent<Animator>();
+			// The own field frame's controller: hidden while not active; enlarged, glowing or shrinking while an
+			// item is held over it before a play.
+			var frame = timer.OwnBattleFieldAnimator;
+			frame.States = state => state == "NotActive" ? !frame.GetBool("Active")
+				: state == "Enlarge" || state == "Glow" || state == "Shrink" ? frame.GetBool("Active") && !frame.GetBool("PlayInProgress")
+				: true;
 			timer.Frame = Go("TimerFrame", timer.transform, false);
 			timer.EllipseCounter = Add<Image>(timer.Frame.transform, "EllipseCounter");
 			timer.Counter = Label(timer.Frame.transform, "Counter");

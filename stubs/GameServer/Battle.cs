@@ -16,8 +16,8 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// A player and a bot (Sides[0], Sides[1]) and, once confirmed, their game room: one game at a
-	/// time, replays in the same room. GameType is the client's enum name: "PG", "PvP" or "Arena".
+	/// A player and a bot and, once confirmed, their game room, where replays are played too.
+	/// GameType is the client's enum name: "PG", "PvP" or "Arena".
 	/// </summary>
 	public class Match
 	{
@@ -43,16 +43,13 @@ namespace GameServer
 
 		private static readonly string[] BotAliases = { "Rustbucket", "Scrap Queen", "Sprocket", "Tin Tom", "Bolt" };
 
-		/// <summary>How long a PvP or arena search takes to find its bot.</summary>
-		public int BotMatchDelayMs { get; set; } = 2000;
-
-		/// <summary>How long the bot takes to play each round.</summary>
-		public int BotPlayDelayMs { get; set; } = 2500;
-
 		/// <summary>
-		/// Between match.replay and the next game's pushes: the client first reloads BattleScene
+		/// How long a search takes to find its bot, and the bot to play each round. ReplayDelayMs
+		/// parts match.replay from the next game's pushes: the client first reloads BattleScene
 		/// (about 1.5 s of overlay), and until then the old scene's receivers would take them.
 		/// </summary>
+		public int BotMatchDelayMs { get; set; } = 2000;
+		public int BotPlayDelayMs { get; set; } = 2500;
 		public int ReplayDelayMs { get; set; } = 3000;
 
 		private readonly Dictionary<Session, Match> matches = new Dictionary<Session, Match>();
@@ -78,11 +75,7 @@ namespace GameServer
 			On("arena.enter_arena", EnterArena);
 			On("arena.arena_forfeit", ForfeitArena);
 			On("arena.claim_rewards", ClaimArenaRewards);
-			SessionClosed += s =>
-			{
-				searches.Remove(s);
-				LeaveMatch(s);
-			};
+			SessionClosed += LeaveMatch;
 		}
 
 		private Match MatchOf(Session s) => matches.TryGetValue(s, out var m) ? m : null;
@@ -112,10 +105,7 @@ namespace GameServer
 			Schedule(BotMatchDelayMs, () => MatchBot(s, type, id));
 		}
 
-		/// <summary>
-		/// Ends a search still open with a bot of about the player's rank: PvP shows
-		/// match.opponent_found and waits for match.confirm, the arena starts at once.
-		/// </summary>
+		/// <summary>A search still open finds a bot: PvP shows match.opponent_found and waits for match.confirm.</summary>
 		private void MatchBot(Session s, string type, int searchId)
 		{
 			if (!searches.TryGetValue(s, out var search) || search != (type, searchId))
@@ -124,7 +114,7 @@ namespace GameServer
 			}
 			searches.Remove(s);
 			string portrait = Seed.Characters.Count > 0 ? Seed.Characters[Random.Next(Seed.Characters.Count)] : "goldie";
-			var bot = NewBot(BotAliases[Random.Next(BotAliases.Length)], portrait, Math.Max(1, s.Player.RankNum + Random.Next(-2, 3)), 0);
+			var bot = NewBot(BotAliases[Random.Next(BotAliases.Length)], portrait, Math.Max(1, s.Player.RankNum - Random.Next(3)), 0);
 			var m = matches[s] = new Match { GameType = type, Session = s, Sides = new[] { Human(s), bot } };
 			if (type == "PvP")
 			{
@@ -175,7 +165,7 @@ namespace GameServer
 		private Fighter Human(Session s)
 		{
 			var p = s.Player;
-			var f = new Fighter { Session = s, Name = p.Name, Alias = p.Alias, Portrait = p.Portrait, Rank = p.RankNum, StartHealth = PlayerHealth, StartEnergy = PlayerEnergy };
+			var f = new Fighter { Name = p.Name, Alias = p.Alias, Portrait = p.Portrait, Rank = p.RankNum, StartHealth = PlayerHealth, StartEnergy = PlayerEnergy };
 			f.Build.AddRange(p.Build.Select(p.FindItem).Where(item => item != null));
 			return f;
 		}
@@ -201,9 +191,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Joins the player to a game room { isBot, gamesPlayed }, pushes the battle build
-		/// (inventory.get_current_battle_build) and answers match.join with what
-		/// BattleHatSettings reads; then the first game starts.
+		/// Joins a game room { isBot, gamesPlayed }, pushes inventory.get_current_battle_build and
+		/// answers match.join with what BattleHatSettings reads; then the first game starts.
 		/// </summary>
 		private void StartMatch(Match m)
 		{
@@ -215,10 +204,7 @@ namespace GameServer
 			StartGame(m);
 		}
 
-		/// <summary>
-		/// Pushes what BattleScene reads once loaded (they wait in the client's command queue):
-		/// game.game_type, game.opponent_info, then game.play GameBegin with both sides' vitals.
-		/// </summary>
+		/// <summary>What BattleScene reads once loaded; meanwhile they wait in the client's command queue.</summary>
 		private void StartGame(Match m)
 		{
 			m.ReplayPending = false;
@@ -307,10 +293,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// GameEnd { roundResolve, playerWon, result }, game.battle_earn and the scrap. PvP moves
-		/// the rank a star, the proving grounds give their rewards (or reward.no_reward), the end
-		/// of an arena series counts in the run; a finished PvP series sends game.quit, as if the
-		/// opponent left, so that the end screen disables replay.
+		/// GameEnd { roundResolve, playerWon, result }, game.battle_earn, the rank (PvP), the rewards
+		/// (PG), the arena run; a finished PvP series sends game.quit so the end screen disables replay.
 		/// </summary>
 		private void EndGame(Match m, Fighter winner, ISFSObject resolve)
 		{
@@ -333,15 +317,13 @@ namespace GameServer
 			}
 			if (m.GameType == "PvP")
 			{
-				// A win adds a star and, past the rank's stars, moves a rank up; a loss takes a star.
-				int stars = Seed.Ranks.Find(r => r.Num == p.RankNum)?.Stars ?? 5;
-				p.RankStars = Math.Max(0, p.RankStars + (won ? 1 : lost ? -1 : 0));
-				if (p.RankStars > stars && p.RankNum > 1)
-				{
-					p.RankNum--;
-					p.RankStars = 1;
-				}
-				p.RankStars = Math.Min(p.RankStars, stars);
+				// Awesometer reads stars 1 (empty bar) to the rank's stars + 1 (full): a win adds one,
+				// and a full bar moves a rank up; a loss takes one.
+				int full = (Seed.Ranks.Find(r => r.Num == p.RankNum)?.Stars ?? 5) + 1;
+				p.RankStars = Math.Min(full, Math.Max(1, p.RankStars + (won ? 1 : lost ? -1 : 0)));
+				bool rankUp = p.RankStars == full && p.RankNum > 1;
+				p.RankNum -= rankUp ? 1 : 0;
+				p.RankStars = rankUp ? 1 : p.RankStars;
 				Send(s, "ranks.get_current_rank", Obj("rank", Obj("num", p.RankNum, "stars", p.RankStars)));
 				if (won)
 				{
@@ -364,49 +346,43 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The first win over the next encounter advances encountersPassed and gives what the
-		/// rewards preview shows: reward.scrap, reward.portrait (the encounter's portrait, unless
-		/// already unlocked) and reward.item. Else reward.no_reward ends the end screen's rewards.
+		/// The first win over the next encounter advances encountersPassed and gives what the preview
+		/// shows (scrap, its portrait if locked, item); else reward.no_reward ends the rewards step.
 		/// </summary>
 		private void ProvingGroundsRewards(Session s, int index, bool won)
 		{
 			var p = s.Player;
 			var e = Seed.ToSFSObject(Seed.Encounters[index]);
-			bool any = false;
-			if (won && index == p.EncountersPassed)
-			{
-				p.EncountersPassed++;
-				Send(s, "proving_grounds.get_encounters_passed", Obj("encountersPassed", p.EncountersPassed));
-				AdvanceQuests(s, 3, 1);
-				if (e.GetInt("scrap") > 0)
-				{
-					p.Scrap += e.GetInt("scrap");
-					Send(s, "reward.scrap", Obj("scrap", e.GetInt("scrap")));
-					any = true;
-				}
-				if (UnlockPortrait(s, e.GetUtfString("portrait")))
-				{
-					Send(s, "reward.portrait", Obj("portrait", e.GetUtfString("portrait")));
-					any = true;
-				}
-				if (e.ContainsKey("item"))
-				{
-					var item = NewItem(e.GetInt("item"));
-					p.Items.Add(item);
-					Send(s, "reward.item", Obj("item", item));
-					any = true;
-				}
-			}
-			if (!any)
+			if (!won || index != p.EncountersPassed)
 			{
 				Send(s, "reward.no_reward", Obj());
+				return;
+			}
+			p.EncountersPassed++;
+			p.Scrap += e.GetInt("scrap");
+			Send(s, "proving_grounds.get_encounters_passed", Obj("encountersPassed", p.EncountersPassed));
+			AdvanceQuests(s, 3, 1);
+			string portrait = e.GetUtfString("portrait");
+			var item = e.ContainsKey("item") ? NewItem(e.GetInt("item")) : null;
+			var rewards = new[]
+			{
+				e.GetInt("scrap") > 0 ? ("reward.scrap", Obj("scrap", e.GetInt("scrap"))) : default,
+				UnlockPortrait(s, portrait) ? ("reward.portrait", Obj("portrait", portrait)) : default,
+				item != null ? ("reward.item", Obj("item", item)) : default
+			};
+			if (item != null)
+			{
+				p.Items.Add(item);
+			}
+			foreach (var (cmd, args) in rewards.Where(r => r.Item1 != null).DefaultIfEmpty(("reward.no_reward", Obj())))
+			{
+				Send(s, cmd, args);
 			}
 		}
 
 		/// <summary>
 		/// { replay: true } after a game (the bot always agrees): match.replay, and the next game
-		/// starts ReplayDelayMs later in the same room. The client also sends replay false, e.g.
-		/// when its replay button is set up; that is ignored.
+		/// ReplayDelayMs later in the same room. replay false (sent as the button is set up) is ignored.
 		/// </summary>
 		private void Replay(Session s, ISFSObject args)
 		{
@@ -426,9 +402,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// game.quit, match.cancel_opponent, a new search or fight, or a closed connection: leaves
-		/// the room (a game still running is simply dropped); in the arena an unfinished series
-		/// counts as lost, and arena.get_arena_info is pushed for the arena scene that follows.
+		/// game.quit, a new search or fight, or a closed connection: leaves the room (a running game
+		/// is dropped); an unfinished arena series is lost, and the arena scene gets its info.
 		/// </summary>
 		private void LeaveMatch(Session s)
 		{
@@ -489,18 +464,11 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// Opens a run for ArenaPrice when the player has more than ArenaMinScrap (one already in a
-		/// run just enters). A refusal sends only the scrap: arena.enter_arena would open the scene.
-		/// </summary>
+		/// <summary>A refusal sends only the scrap: any arena.enter_arena opens the arena scene.</summary>
 		private void EnterArena(Session s, ISFSObject args)
 		{
 			var p = s.Player;
-			if (!p.InArena && p.Scrap <= ArenaMinScrap)
-			{
-				Log(s, "  refused: " + p.Scrap + " scrap, more than " + ArenaMinScrap + " needed");
-			}
-			else if (!p.InArena)
+			if (!p.InArena && p.Scrap > ArenaMinScrap)
 			{
 				p.Scrap -= ArenaPrice;
 				p.InArena = true;
@@ -511,6 +479,10 @@ namespace GameServer
 			if (p.InArena)
 			{
 				Send(s, "arena.enter_arena", Obj("result", true));
+			}
+			else
+			{
+				Log(s, "  refused: " + p.Scrap + " scrap, more than " + ArenaMinScrap + " needed");
 			}
 		}
 
@@ -525,10 +497,7 @@ namespace GameServer
 			SendArenaInfo(s);
 		}
 
-		/// <summary>
-		/// A finished run pays ArenaWinScrap a win (reward.scrap), closes and answers
-		/// arena.rewards_received. No item: the arena scene drops reward.item.
-		/// </summary>
+		/// <summary>Pays ArenaWinScrap a win; no item, as the arena scene drops reward.item.</summary>
 		private void ClaimArenaRewards(Session s, ISFSObject args)
 		{
 			var p = s.Player;

@@ -9,13 +9,11 @@ using Sfs2X.Entities.Data;
 namespace GameServer
 {
 	/// <summary>
-	/// One side of a match: a logged-in player (Session set) or a bot (Session null). Name is the
-	/// playerName of vitals, plays and commands; Build holds item records, and a play names an
-	/// index into it (BattleRules.NoPlay for none; Play is null until this round's play).
+	/// One side of a battle. Name is the playerName of vitals, plays and commands; Play is an index
+	/// into Build (BattleRules.NoPlay for none), null until this round's play.
 	/// </summary>
 	public class Fighter
 	{
-		public Session Session;
 		public string Name, Alias, Portrait;
 		public int Rank;
 		public List<ISFSObject> Build = new List<ISFSObject>();
@@ -27,15 +25,11 @@ namespace GameServer
 		public int[] Cooldowns, Magazines, UsesLeft;
 		public List<Effect> Effects = new List<Effect>();
 		public int? Play;
-		public bool Confirmed, WantsReplay, Left;
-
-		public bool IsBot => Session == null;
 	}
 
 	/// <summary>
-	/// A status effect as sent in StatusEffectCommand ({ name, duration, value, disabledItems? }).
-	/// Like the client's StatusEffectsWidget, it acts in the duration rounds after the one it was
-	/// added in.
+	/// A status effect as sent ({ name, duration, value, disabledItems? }); like the client's
+	/// StatusEffectsWidget, it acts in the duration rounds after the one it was added in.
 	/// </summary>
 	public class Effect
 	{
@@ -63,29 +57,15 @@ namespace GameServer
 			f.Play = null;
 		}
 
-		/// <summary>
-		/// Null when the item may be played this round, otherwise why not. An empty magazine is
-		/// reloaded by playing the item, which costs as a play does.
-		/// </summary>
+		/// <summary>Null when the item may be played this round, otherwise why not.</summary>
 		public static string CanPlay(Fighter f, int index)
 		{
-			if (index < 0 || index >= f.Build.Count)
-			{
-				return "No item at index " + index;
-			}
-			if (f.Cooldowns[index] > 0)
-			{
-				return "Cooldown: " + f.Cooldowns[index] + " rounds";
-			}
-			if (f.Build[index].GetInt("uses") > 0 && f.UsesLeft[index] <= 0)
-			{
-				return "No uses left";
-			}
-			if (f.Effects.Exists(e => e.Name == "Disable" && e.Data.GetSFSArray("disabledItems").OfType<int>().Contains(index)))
-			{
-				return "Disabled";
-			}
-			return f.Energy < f.Build[index].GetInt("cost") ? "Not enough energy" : null;
+			var item = index >= 0 && index < f.Build.Count ? f.Build[index] : null;
+			return item == null ? "No item at index " + index
+				: f.Cooldowns[index] > 0 ? "Cooldown: " + f.Cooldowns[index] + " rounds"
+				: item.GetInt("uses") > 0 && f.UsesLeft[index] <= 0 ? "No uses left"
+				: f.Effects.Exists(e => e.Name == "Disable" && e.Data.GetSFSArray("disabledItems").OfType<int>().Contains(index)) ? "Disabled"
+				: f.Energy < item.GetInt("cost") ? "Not enough energy" : null;
 		}
 
 		/// <summary>A random playable item, weighted by the bot's behavior; NoPlay when none is.</summary>
@@ -102,17 +82,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Resolves a round from both sides' Play, changing their state, and returns the commands
-		/// of RoundResolve. Earlier Poison hurts first (a DamageCommand highlighted "Poison"). Each
-		/// played item costs its cost (CostCommand); a magazine item played empty only reloads.
-		/// Damage is damage plus damagePercentOppEnergy of the opponent's energy, plus Empower
-		/// percent; an opposing shieldingPercent blocks its share (DefendCommand) and its
-		/// returnDamage hits back; the opposing item's damage+ and damagePercent+ add to it. Each
-		/// hurt side gets one DamageCommand. recharge (plus Overcharge percent) adds energy
-		/// (RechargeCommand). An item's statusEffect triggers as the client's item text says (a
-		/// weapon not blocked, a shield that blocked, a recharger not attacked, a grenade always)
-		/// and goes on the opponent when harmful (Poison, Disable, EnergyLeak), else on its owner.
-		/// Cooldowns start when an item is played and tick down each round after.
+		/// Resolves a round from both sides' Play and returns RoundResolve's commands. Earlier Poison
+		/// hurts (DamageCommand highlighted "Poison"); a played item costs its cost (CostCommand),
+		/// played with an empty magazine it only reloads. Damage = damage + damagePercentOppEnergy
+		/// of the opponent's energy, + Empower %, - the opposing shieldingPercent (DefendCommand;
+		/// its returnDamage hits back), + the opposing item's damage+ and damagePercent+; one
+		/// DamageCommand per hurt side. recharge (+ Overcharge %) adds energy (RechargeCommand). A
+		/// statusEffect triggers as the client's item text says (weapon not blocked, shield that
+		/// blocked, recharger not attacked, grenade always); harmful ones go on the opponent.
 		/// </summary>
 		public static ISFSArray Resolve(Fighter[] sides, int round, Random random)
 		{
@@ -198,10 +175,7 @@ namespace GameServer
 					// The client also keeps the full cooldown through the round it was played in.
 					f.Cooldowns[f.Play.Value] = items[i].GetInt("cooldown");
 				}
-			}
-			for (int i = 0; i < 2; i++)
-			{
-				int o = 1 - i;
+				// Added after the tick above; an effect added this round is not ticked.
 				var effect = acts[i] ? items[i].GetSFSObject("statusEffect") : null;
 				int kind = acts[i] ? Kind(items[i]) : -1;
 				if (effect != null && (kind == 3 || (kind == 0 && !blocks[o]) || (kind == 1 && attacks[o]) || (kind == 2 && !attacks[o])))
@@ -209,7 +183,6 @@ namespace GameServer
 					bool harmful = new[] { "Poison", "Disable", "EnergyLeak" }.Contains(effect.GetUtfString("name"));
 					AddEffect(commands, sides[i], harmful ? sides[o] : sides[i], effect, round, random);
 				}
-				sides[i].Energy = Math.Max(0, sides[i].Energy);
 			}
 			return commands;
 		}

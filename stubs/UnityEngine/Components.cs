@@ -63,7 +63,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Records its parameters (readable by tests); every asked state counts as the current one.</summary>
+	/// <summary>Records its parameters (readable by tests); every asked state counts as the current one, unless the
+	/// host gives the controller's rule for which states are current (States).</summary>
 	public class Animator : Behaviour
 	{
 		[NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -74,6 +75,8 @@ namespace UnityEngine
 		public IList<string> TriggersSet => triggers;
 		/// <summary>The last state passed to Play.</summary>
 		public string PlayedState { get; private set; }
+		/// <summary>Set by the host: whether the named state is the current one (null: every state is).</summary>
+		[NonSerialized] public Func<string, bool> States;
 
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => Get(name, false);
@@ -83,7 +86,7 @@ namespace UnityEngine
 		public float GetFloat(string name) => Get(name, 0f);
 		public void ResetTrigger(string name) => parameters[name] = false;
 		public void Play(string stateName) => PlayedState = stateName;
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { states = States };
 
 		public void SetTrigger(string name)
 		{
@@ -102,8 +105,10 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		/// <summary>Any state counts as the current one, so waits on animation states end.</summary>
-		public bool IsName(string name) => true;
+		internal Func<string, bool> states;
+
+		/// <summary>Any state counts as the current one, so waits on animation states end, unless the host gave a rule.</summary>
+		public bool IsName(string name) => states == null || states(name);
 		public float normalizedTime => 1f;
 		public float length => 0f;
 	}
