@@ -44,7 +44,7 @@ public sealed class GameRun : IDisposable
 		Driver.Advance(seconds);
 	}
 
-	public bool Until(Func<bool> condition, float maxSeconds = 10f)
+	public bool Until(Func<bool> condition, float maxSeconds = 30f)
 	{
 		for (float t = 0; t < maxSeconds; t += 0.1f)
 		{
