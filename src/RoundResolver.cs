@@ -238,12 +238,15 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 		yield return StartCoroutine(BattleField.Animate(ownItem, oppItem));
 		yield return StartCoroutine(CommandAnimator.Animate());
 
-		BuildWidget.UpdateItemsStats(OwnHeroWidget.GetEnergy(), OppHeroWidget.GetEnergy());
-
 		if (OnRoundResolvedAnims != null)
 		{
 			OnRoundResolvedAnims(oppItem, gameEnded);
 		}
+
+		// After the listeners: the status effects tick down with this event, and a Disable that
+		// wears off enables every slot again, so the slots' own blocks (uses run out, energy) are
+		// set after it.
+		BuildWidget.UpdateItemsStats(OwnHeroWidget.GetEnergy(), OppHeroWidget.GetEnergy());
 	}
 
 	/// <summary>

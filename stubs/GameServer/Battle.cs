@@ -113,7 +113,9 @@ namespace GameServer
 				return;
 			}
 			searches.Remove(s);
-			string portrait = Seed.Characters.Count > 0 ? Seed.Characters[Random.Next(Seed.Characters.Count)] : "goldie";
+			// The goat is the tutorial's opponent only: it has no emotes.
+			var portraits = Seed.Characters.Where(c => c != "goat").ToList();
+			string portrait = portraits.Count > 0 ? portraits[Random.Next(portraits.Count)] : "goldie";
 			var bot = NewBot(BotAliases[Random.Next(BotAliases.Length)], portrait, Math.Max(1, s.Player.RankNum - Random.Next(3)), 0);
 			var m = matches[s] = new Match { GameType = type, Session = s, Sides = new[] { Human(s), bot } };
 			if (type == "PvP")

@@ -58,15 +58,7 @@ namespace UnityEngine
 		public static void Tick()
 		{
 			Input.BeginFrame();
-			MonoBehaviour[] starting;
-			while ((starting = behaviours.Where(b => b.enableSent && !b.started).ToArray()).Length > 0)
-			{
-				foreach (var b in starting.Where(b => b.enableSent && !b.started))
-				{
-					b.started = true;
-					Send(b, "Start");
-				}
-			}
+			RunStarts();
 			Broadcast("FixedUpdate");
 			Broadcast("Update");
 			RunCoroutines(false);
@@ -171,7 +163,11 @@ namespace UnityEngine
 		/// <summary>Destroys everything (DontDestroyOnLoad too); clears time, input, pending loads, caches (PlayerPrefs stay in their file).</summary>
 		public static void Reset()
 		{
-			DestroyNow(objects.Where(o => o.transform.parent == null).ToArray());
+			// An OnDestroy may create objects (a tween's runner): they go too.
+			for (int i = 0; i < 10 && objects.Any(o => !o.destroyed); i++)
+			{
+				DestroyNow(objects.Where(o => !o.destroyed).ToArray());
+			}
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
@@ -265,8 +261,23 @@ namespace UnityEngine
 			});
 		}
 
+		static void RunStarts()
+		{
+			MonoBehaviour[] starting;
+			while ((starting = behaviours.Where(b => b.enableSent && !b.started).ToArray()).Length > 0)
+			{
+				foreach (var b in starting.Where(b => b.enableSent && !b.started))
+				{
+					b.started = true;
+					Send(b, "Start");
+				}
+			}
+		}
+
+		/// <summary>Input reaches a scene only after its Starts ran, as in Unity.</summary>
 		static bool CanPoint(GameObject go)
 		{
+			RunStarts();
 			return go != null && !go.isPrefab && go.activeInHierarchy && (EventSystem.current == null || EventSystem.current.isActiveAndEnabled);
 		}
 
