@@ -60,9 +60,9 @@ public class BattleTests
 
 			game.Tap("ReplayButton");
 			game.Await(() => game.Shown("OppRoundResult"), "no round message");
-			Assert.Equal(("ROUND WON", "ROUND LOST"), (game.TextOf("OwnRoundResult/Message"), game.TextOf("OppRoundResult/Message")));
+			Assert.Equal(("ROUND WON", "ROUND LOST"), (game.Text("OwnRoundResult/Message"), game.Text("OppRoundResult/Message")));
 			game.Await(() => game.InBattle() && BattleHat.Settings.GameResults.Length == 1, "no second game");
-			Assert.Equal("1", game.TextOf("OwnWins"));
+			Assert.Equal("1", game.Text("OwnWins"));
 			game.PlayRound("Slot4");
 			game.Await(() => game.Shown("VictoryMessage") && game.Get<ReplayButton>().Disable, "the won series still offers a replay");
 			game.Tap("ScreenBlocker");
@@ -70,7 +70,7 @@ public class BattleTests
 			game.Await(() => meter.GainStar.activeSelf && !meter.LoseStar.activeSelf, "no star gained on the rank meter");
 			game.Tap("ScreenBlocker");
 			game.Await(() => game.Shown("ScrapScreen"), "no scrap screen");
-			Assert.Equal("50", game.TextOf("ScrapScreen/ScrapReward"));
+			Assert.Equal("50", game.Text("ScrapScreen/ScrapReward"));
 			game.Tap("ScrapOkButton");
 			game.Await(() => Application.loadedLevelName == "MainScene" && game.Screen() == MainSceneState.Play2, "not back on Play2");
 			Assert.Equal((3600, 3), game.OnServer(p => (p.Scrap, p.RankStars)));
@@ -87,7 +87,7 @@ public class BattleTests
 			var watch = game.Watch();
 			var resolver = game.LoginPastTips().EnterPvpBattle();
 			game.Await(() => game.Shown("TimerFrame"), "no countdown");
-			Assert.Contains(game.TextOf("TimerFrame/Counter"), new[] { "5", "4", "3", "2", "1" });
+			Assert.Contains(game.Text("TimerFrame/Counter"), new[] { "5", "4", "3", "2", "1" });
 			Assert.Empty(watch.Requests("game.play"));
 			game.Round(() => game.Await(() => watch.Requests("game.play").Length == 1, "no skip"));
 			Assert.Equal(new[] { "{itemIndex:-100}" }, watch.Requests("game.play"));
@@ -109,7 +109,7 @@ public class BattleTests
 			Engine.LoadScene(Scenes.BootScene);
 			game.Await(() => Application.loadedLevelName == "MovieScene", "no movie");
 			game.Await(() => game.InBattle() && game.Shown("TipWelcome"), "no tutorial battle");
-			Assert.Equal((GameType.Tutorial, "the goat"), (BattleHat.Settings.GameType, game.TextOf("OppName")));
+			Assert.Equal((GameType.Tutorial, "the goat"), (BattleHat.Settings.GameType, game.Text("OppName")));
 			var slots = game.Get<BattleBuildWidget>().Slots;
 			var resolver = game.Get<RoundResolver>();
 			var (own, opp) = (resolver.OwnHeroWidget, resolver.OppHeroWidget);

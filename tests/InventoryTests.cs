@@ -42,8 +42,8 @@ public class InventoryTests
 			Equip(game, "Grenades", 300, "Slot1");
 			Assert.True(game.Until(() => game.OnServer(p => p.Build[0]) == grenade));
 			game.Tap("SaveButton");
-			Assert.Contains("a weapon", game.TextOf("Popup/Message"));
-			Assert.DoesNotContain("battery", game.TextOf("Popup/Message"));
+			Assert.Contains("a weapon", game.Text("Popup/Message"));
+			Assert.DoesNotContain("battery", game.Text("Popup/Message"));
 			game.Tap("Popup/CancelButton");
 			game.Run(1f);
 			Assert.NotNull(game.Get<NewInventory>());
@@ -79,7 +79,7 @@ public class InventoryTests
 			Assert.DoesNotContain(Singleton<ItemsService>.Instance.OwnItems, i => i.ID == rifle);
 
 			game.Tap("Slot6");
-			Assert.Equal("1000", game.TextOf("UpgradeBagDialog/NextBagPriceText"));
+			Assert.Equal("1000", game.Text("UpgradeBagDialog/NextBagPriceText"));
 			game.Tap("UpgradeOkButton");
 			Assert.True(game.Until(() => game.OnServer(p => p.Build.Count) == 4), "slot not bought");
 			Assert.Equal(2550, game.OnServer(p => p.Scrap));
@@ -126,14 +126,14 @@ public class InventoryTests
 			OpenInventory(game);
 			Equip(game, "Grenades", 300, "Slot3");
 			game.Tap("SaveButton");
-			Assert.Contains("a battery or generator", game.TextOf("Popup/Message"));
-			Assert.DoesNotContain("a weapon", game.TextOf("Popup/Message"));
+			Assert.Contains("a battery or generator", game.Text("Popup/Message"));
+			Assert.DoesNotContain("a weapon", game.Text("Popup/Message"));
 			game.Tap("Popup/CancelButton");
 			game.Run(0.5f);
 
 			Equip(game, "Shields", 101, "Slot1");
 			game.Tap("SaveButton");
-			Assert.Contains("a weapon</color> and <color=#ffc547ff>a battery or generator", game.TextOf("Popup/Message"));
+			Assert.Contains("a weapon</color> and <color=#ffc547ff>a battery or generator", game.Text("Popup/Message"));
 			game.Tap("Popup/OkButton");
 			Assert.True(game.Until(() => game.Get<SceneManager>() != null && game.Get<SceneManager>().State == MainSceneState.Inventory), "not saved and left");
 			Assert.Equal(new[] { 101, 100, 300 }, game.OnServer(p => p.Build.Select(id => p.FindItem(id).GetInt("itemId")).ToArray()));

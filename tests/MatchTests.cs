@@ -30,7 +30,7 @@ public class MatchTests
 			game.Await(game.InBattle, "no battle");
 			var settings = BattleHat.Settings;
 			Assert.Equal((1, GameType.PvP, alias, 25), (watch.Requests("match.confirm").Length, settings.GameType, settings.OppInfo.Alias, settings.OwnRank));
-			Assert.Equal((alias, "Scavenger"), (game.TextOf("OppName"), game.TextOf("OwnName")));
+			Assert.Equal((alias, "Scavenger"), (game.Text("OppName"), game.Text("OwnName")));
 			game.AssertNoExceptions();
 		}
 	}
@@ -51,11 +51,11 @@ public class MatchTests
 			game.LoginPastTips().ArmTheGrenade();
 			game.Tap("PlayButton");
 			game.Tap("ProvingGroundsButton");
-			game.Await(() => Application.loadedLevelName == "ProvingGroundsScene" && game.TextOf("Progress") == "4/8", "no ladder");
+			game.Await(() => Application.loadedLevelName == "ProvingGroundsScene" && game.Text("Progress") == "4/8", "no ladder");
 			string Mark(int i) => new[] { "Passed", "Next", "Locked" }.Single(m => game.Shown("Encounter" + i + "/" + m));
 			Assert.Equal(new[] { "Passed", "Passed", "Passed", "Passed", "Next", "Locked", "Locked", "Locked" }, Enumerable.Range(1, 8).Select(Mark));
 			var ui = game.Get<ProvingGroundsSceneUI>();
-			Assert.Equal(("LEXTOR", "400", true, Color.gray), (ui.CharacterName.text, game.TextOf("ScrapQuantity"), ui.FightButton.interactable, ui.RewardsPanel.itemPanel.color));
+			Assert.Equal(("LEXTOR", "400", true, Color.gray), (ui.CharacterName.text, game.Text("ScrapQuantity"), ui.FightButton.interactable, ui.RewardsPanel.itemPanel.color));
 
 			game.Tap("Encounter6");
 			game.Run(0.5f);
@@ -70,7 +70,7 @@ public class MatchTests
 			game.Await(game.InBattle, "no battle");
 			var settings = BattleHat.Settings;
 			Assert.Equal((GameType.PG, "Lextor", Character.lextor), (settings.GameType, settings.OppInfo.Alias, settings.OppInfo.Portrait));
-			Assert.Equal(("the pit", "Lextor"), (game.Get<BattleHat>().Title.text, game.TextOf("OppName")));
+			Assert.Equal(("the pit", "Lextor"), (game.Get<BattleHat>().Title.text, game.Text("OppName")));
 			var opp = game.Get<RoundResolver>().OppHeroWidget;
 			Assert.Equal((50, 30), (opp.GetHealth(), opp.GetEnergy()));
 
@@ -119,7 +119,7 @@ public class MatchTests
 			game.Tap("ScreenBlocker");
 			game.Await(() => game.Shown("ScrapOkButton"), "no scrap screen");
 			game.Tap("ScrapOkButton");
-			game.Await(() => Application.loadedLevelName == "ArenaScene" && game.TextOf("Wins") == "<size=40>1</size>/12", "the win is not shown");
+			game.Await(() => Application.loadedLevelName == "ArenaScene" && game.Text("Wins") == "<size=40>1</size>/12", "the win is not shown");
 			Assert.Equal((true, 1, 0), (game.Shown("Pouch/label_tierBronze"), game.OnServer(p => p.ArenaWins), game.OnServer(p => p.ArenaLoses)));
 
 			game.Tap("ForfeitButton");
@@ -130,7 +130,7 @@ public class MatchTests
 			Assert.All(new[] { 1, 2, 3 }, i => Assert.True(game.Find("Defeat" + i + "/defLight_on").GetComponent<Image>().color.a > 0));
 			game.Tap("ClaimRewardsButton");
 			game.Await(() => game.Shown("RewardsBackground"), "no reward shown");
-			Assert.Equal("150", game.TextOf("ScrapReward/details"));
+			Assert.Equal("150", game.Text("ScrapReward/details"));
 			game.Tap("RewardsBackground");
 			game.Await(() => Application.loadedLevelName == "MainScene" && game.Screen() == MainSceneState.Play2, "not back on Play2");
 			Assert.Equal((3650, false), game.OnServer(p => (p.Scrap, p.InArena)));

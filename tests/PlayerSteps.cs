@@ -34,11 +34,6 @@ static class PlayerSteps
 		game.GameServer.Invoke(() => game.GameServer.Send(Session(game), cmd, args));
 	}
 
-	public static string TextOf(this GameRun game, string path)
-	{
-		return game.Find(path).GetComponent<Text>().text;
-	}
-
 	/// <summary>NewInventory's row of the item of this template (not a compare copy).</summary>
 	public static InventoryItem Row(int templateId)
 	{

@@ -22,25 +22,25 @@ public class QuestsAndRewardsTests
 		using (var game = new GameRun().LoginPastTips())
 		{
 			game.Tap("RankWidget");
-			Assert.True(game.Until(() => Engine.FindByPath("Quest3/Title") != null && game.TextOf("Quest3/Title") != ""), "quests not shown");
-			Assert.Equal(new[] { "First Blood", "Scrapper", "Box Opener" }, new[] { 1, 2, 3 }.Select(i => game.TextOf("Quest" + i + "/Title")));
-			Assert.Equal("150", game.TextOf("Quest1/Reward"));
+			Assert.True(game.Until(() => Engine.FindByPath("Quest3/Title") != null && game.Text("Quest3/Title") != ""), "quests not shown");
+			Assert.Equal(new[] { "First Blood", "Scrapper", "Box Opener" }, new[] { 1, 2, 3 }.Select(i => game.Text("Quest" + i + "/Title")));
+			Assert.Equal("150", game.Text("Quest1/Reward"));
 			Assert.Null(Engine.FindByPath("Quest1/DeleteButton"));
 
 			game.Tap("Quest1/RewardButton");
 			var rewards = game.Get<RewardsWidget>();
 			Assert.True(game.Until(() => RewardsShown(rewards).Length == 1), "reward not shown");
 			Assert.Equal("ShowScrapReward", RewardsShown(rewards)[0]);
-			Assert.Equal("150", game.TextOf("ScrapReward/details"));
+			Assert.Equal("150", game.Text("ScrapReward/details"));
 			Assert.Equal(3650, game.OnServer(p => p.Scrap));
 			Assert.Equal("Proving Ground", game.OnServer(p => p.Quests[0].GetUtfString("title")));
-			Assert.Equal("Proving Ground", game.TextOf("Quest1/Title"));
+			Assert.Equal("Proving Ground", game.Text("Quest1/Title"));
 			game.Tap("RewardsBackground");
 			Assert.True(game.Until(() => rewards.RewardsFinishedCalled));
 
 			game.Tap("Quest2/DeleteButton");
 			game.Tap("Popup/OkButton");
-			Assert.True(game.Until(() => game.TextOf("Quest2/Title") == "Arena Regular"), "quest not exchanged");
+			Assert.True(game.Until(() => game.Text("Quest2/Title") == "Arena Regular"), "quest not exchanged");
 			Assert.Equal("Arena Regular", game.OnServer(p => p.Quests[1].GetUtfString("title")));
 			Assert.Equal(0, game.OnServer(p => p.ExchangesLeft));
 			Assert.All(new[] { 1, 2, 3 }, i => Assert.Null(Engine.FindByPath("Quest" + i + "/DeleteButton")));
@@ -65,15 +65,15 @@ public class QuestsAndRewardsTests
 			game.Run(0.5f);
 
 			Assert.Equal(new[] { "ShowBagReward" }, RewardsShown(rewards));
-			Assert.Equal(BagsInfo.Bags[4].Name, game.TextOf("BagReward/details"));
+			Assert.Equal(BagsInfo.Bags[4].Name, game.Text("BagReward/details"));
 			Assert.NotNull(Engine.FindByPath("BagReward/BagSprites/Bag4"));
 			Assert.Null(Engine.FindByPath("BagReward/BagSprites/Bag3"));
 			game.Tap("RewardsBackground");
-			Assert.Equal("250", game.TextOf("ScrapReward/details"));
+			Assert.Equal("250", game.Text("ScrapReward/details"));
 			game.Tap("RewardsBackground");
 			Assert.Equal("mike", game.Find("PortraitReward/icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
 			game.Tap("RewardsBackground");
-			Assert.Equal("Spiked Shield", game.TextOf("ItemReward/details"));
+			Assert.Equal("Spiked Shield", game.Text("ItemReward/details"));
 			Assert.Contains(Singleton<ItemsService>.Instance.OwnItems, i => i.ID == item.GetUtfString("_id"));
 			Assert.Equal(0, finished);
 			Assert.Equal(new[] { "ShowBagReward", "ShowScrapReward", "ShowPortraitReward", "ShowItemReward" }, RewardsShown(rewards));
@@ -98,13 +98,13 @@ public class QuestsAndRewardsTests
 		{
 			var rewards = game.Get<RewardsWidget>();
 			game.Tap("RankWidget");
-			Assert.True(game.Until(() => Engine.FindByPath("Quest3/Progress/TxtProgress") != null && game.TextOf("Quest3/Progress/TxtProgress") == "0/2"));
+			Assert.True(game.Until(() => Engine.FindByPath("Quest3/Progress/TxtProgress") != null && game.Text("Quest3/Progress/TxtProgress") == "0/2"));
 			game.Tap("ShopButton");
 			game.Tap("OpenBoxButton");
 			Assert.True(game.Until(() => RewardsShown(rewards).Length == 1));
 			game.Tap("RewardsBackground");
 			Assert.Equal(1, game.OnServer(p => p.Quests[2].GetInt("progress")));
-			Assert.Equal("1/2", game.TextOf("Quest3/Progress/TxtProgress"));
+			Assert.Equal("1/2", game.Text("Quest3/Progress/TxtProgress"));
 
 			game.Tap("BuyBoxButton");
 			game.Run(0.5f);
@@ -113,7 +113,7 @@ public class QuestsAndRewardsTests
 			game.Tap("RewardsBackground");
 			Assert.True(game.Until(() => game.Find("QuestComplete/Description/DescriptionText").GetComponent<UnityEngine.UI.Text>().text == "Open 2 item boxes", 6f), "no complete notice");
 			game.Tap("RankWidget");
-			Assert.Equal("complete", game.TextOf("Quest3/Progress/TxtProgress"));
+			Assert.Equal("complete", game.Text("Quest3/Progress/TxtProgress"));
 			game.Tap("Quest3/RewardButton");
 			Assert.True(game.Until(() => game.OnServer(p => p.Scrap) == 3250), "box quest not claimed");
 			game.AssertNoExceptions();

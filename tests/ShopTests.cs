@@ -18,7 +18,7 @@ public class ShopTests
 		{
 			game.Tap("ShopButton");
 			game.Tap("BuyBoxButton");
-			Assert.True(game.Until(() => game.TextOf("Shop1/BoxesCountText") == "2"), "box count not shown");
+			Assert.True(game.Until(() => game.Text("Shop1/BoxesCountText") == "2"), "box count not shown");
 			Assert.Equal(3000, game.OnServer(p => p.Scrap));
 			Assert.Equal(2, game.OnServer(p => p.Boxes));
 
@@ -29,8 +29,8 @@ public class ShopTests
 			Assert.Equal(6, game.OnServer(p => p.Items.Count));
 			Assert.Equal(1, game.OnServer(p => p.Boxes));
 			var owned = Singleton<ItemsService>.Instance.OwnItems.Single(i => i.ID == item.GetUtfString("_id"));
-			Assert.Equal(owned.NameType, game.TextOf("ItemReward/details"));
-			Assert.Equal("1", game.TextOf("Shop1/BoxesCountText"));
+			Assert.Equal(owned.NameType, game.Text("ItemReward/details"));
+			Assert.Equal("1", game.Text("Shop1/BoxesCountText"));
 			game.Tap("RewardsBackground");
 			Assert.True(game.Until(() => game.Get<RewardsWidget>().RewardsFinishedCalled));
 			Assert.False(game.Get<MainMenuHeader>().Hidden);
@@ -54,7 +54,7 @@ public class ShopTests
 		{
 			game.Tap("ShopButton");
 			game.Tap("UpgradeBagButton");
-			Assert.Equal("1000", game.TextOf("UpgradeBagDialog/NextBagPriceText"));
+			Assert.Equal("1000", game.Text("UpgradeBagDialog/NextBagPriceText"));
 			game.Tap("UpgradeOkButton");
 			Assert.True(game.Until(() => RewardsShown(game).Length == 1), "no reward shown");
 			Assert.Equal(4, game.OnServer(p => p.Build.Count));
@@ -88,7 +88,7 @@ public class ShopTests
 			int calls = TalkingDataGA.Calls.Count;
 			game.Tap("ShopButton");
 			game.Tap("ShopButton");
-			Assert.Equal("5000 scrap", game.TextOf("BuyScrap1/ScrapAmount"));
+			Assert.Equal("5000 scrap", game.Text("BuyScrap1/ScrapAmount"));
 			game.Tap("BuyScrap1");
 			game.Run(1f);
 			Assert.Equal(3500, game.OnServer(p => p.Scrap));
@@ -114,7 +114,7 @@ public class ShopTests
 			game.Tap("TvButton");
 			Assert.True(game.Until(() => game.OnServer(p => p.Scrap) == 3700), "ad reward not sent");
 			game.Run(2f);
-			Assert.Matches(@"^4:5\d$", game.TextOf("TvTime/timetext"));
+			Assert.Matches(@"^4:5\d$", game.Text("TvTime/timetext"));
 
 			game.Tap("TvButton");
 			game.Run(1f);
