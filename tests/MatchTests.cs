@@ -135,9 +135,7 @@ public class MatchTests
 			game.Await(() => Application.loadedLevelName == "MainScene" && game.Screen() == MainSceneState.Play2, "not back on Play2");
 			Assert.Equal((3650, false), game.OnServer(p => (p.Scrap, p.InArena)));
 
-			game.OnServer(p => p.Scrap = 3000);
-			game.Push("shop.get_scrap", GameServer.Server.Obj("scrap", 3000));
-			game.Run(0.3f);
+			game.SetScrap(3000);
 			game.Tap("ArenaButton");
 			Assert.Contains("Insufficient Scrap", game.PopupText());
 			game.Run(0.5f);

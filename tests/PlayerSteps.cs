@@ -28,6 +28,18 @@ static class PlayerSteps
 		return value;
 	}
 
+	/// <summary>Sets the player's scrap on the server and tells the client, as the server does after a change.</summary>
+	public static void SetScrap(this GameRun game, int scrap)
+	{
+		game.GameServer.Invoke(() =>
+		{
+			var session = Session(game);
+			session.Player.Scrap = scrap;
+			game.GameServer.SendScrap(session);
+		});
+		game.Run(0.3f);
+	}
+
 	/// <summary>A push from the server to this client, as its handlers send one.</summary>
 	public static void Push(this GameRun game, string cmd, ISFSObject args)
 	{

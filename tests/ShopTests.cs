@@ -35,9 +35,7 @@ public class ShopTests
 			Assert.True(game.Until(() => game.Get<RewardsWidget>().RewardsFinishedCalled));
 			Assert.False(game.Get<MainMenuHeader>().Hidden);
 
-			game.OnServer(p => p.Scrap = 100);
-			game.Push("shop.get_scrap", GameServer.Server.Obj("scrap", 100));
-			game.Run(0.3f);
+			game.SetScrap(100);
 			game.Tap("BuyBoxButton");
 			Assert.Contains("Not enough scrap! You need 400 more", game.PopupText());
 			game.Run(0.5f);
