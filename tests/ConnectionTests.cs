@@ -1,5 +1,4 @@
 using ConnectionHandling;
-using Sfs2X.Core;
 using UnityEngine;
 using Xunit;
 
@@ -31,7 +30,7 @@ public class ConnectionTests
 			game.Tap("InventoryBuilding");
 			Assert.True(game.Until(() => Application.loadedLevelName == "NewInventoryScene", 3f), "no inventory scene");
 			game.GameServer.Stop();
-			Assert.True(game.Until(() => game.PopupText()?.Contains("Disconnected from server") == true), "no disconnected popup");
+			Assert.True(game.Until(() => game.PopupText()?.Contains("Disconnected from server") == true, 200f), "no disconnected popup");
 			Assert.False(GameRun.Online);
 			game.GameServer.Start(game.Port);
 			game.Tap("OkButton");
@@ -58,21 +57,24 @@ public class ConnectionTests
 	}
 
 	[Fact]
-	public void ConnectionIssuesShowTheBadConnectionIndicatorUntilResumed()
+	public void AServerGoneAwayShowsTheBadConnectionIndicatorUntilItIsBackOrTheReconnectionTimeRunsOut()
 	{
 		using (var game = new GameRun().LoginAsGuest())
 		{
-			// The SmartFox stand-in never retries, so its events go through Server's queue as SmartFox's do.
-			Singleton<Server>.Instance.Send(new InternalCommand(SFSEvent.CONNECTION_RETRY));
-			game.Run(0.5f);
+			game.GameServer.Stop();
+			Assert.True(game.Until(() => Engine.FindByPath("Canvas/ConnectionIndicator(Clone)") != null, 3f), "no indicator");
 			var indicator = game.Find("Canvas/ConnectionIndicator(Clone)").transform.ToRect();
+			game.Run(0.5f);
 			Assert.Equal(0f, indicator.anchoredPosition.y);
 			Assert.False(GameRun.Online);
-			Singleton<Server>.Instance.Send(new InternalCommand(SFSEvent.CONNECTION_RESUME));
+			game.GameServer.Start(game.Port);
+			Assert.True(game.Until(() => GameRun.Online), "not logged in again after the resume");
 			game.Run(0.5f);
 			Assert.True(indicator.anchoredPosition.y > 0f, "the indicator stayed");
-			Assert.True(game.Until(() => GameRun.Online, 3f), "not online after the resume");
 			Assert.Null(game.PopupText());
+			game.GameServer.Stop();
+			Assert.True(game.Until(() => game.PopupText()?.Contains("Disconnected from server") == true, 200f), "no disconnected popup");
+			Assert.True(indicator.anchoredPosition.y > 0f, "the indicator stayed with the popup");
 			game.AssertNoExceptions();
 		}
 	}

@@ -30,6 +30,9 @@ namespace Sfs2X
 			public readonly object WriteLock = new object();
 		}
 
+		private const int ReconnectionSeconds = 5;
+		private const int RetryInterval = 250;
+
 		private readonly ConcurrentQueue<Action> pending = new ConcurrentQueue<Action>();
 		private readonly Dictionary<string, List<EventListenerDelegate>> listeners = new Dictionary<string, List<EventListenerDelegate>>();
 		private readonly List<Room> joinedRooms = new List<Room>();
@@ -197,11 +200,7 @@ namespace Sfs2X
 		{
 			try
 			{
-				if (!conn.Client.ConnectAsync(host, port).Wait(ConnectTimeout))
-				{
-					throw new TimeoutException("Connection timed out after " + ConnectTimeout + " ms");
-				}
-				conn.Stream = conn.Client.GetStream();
+				conn.Stream = Open(conn.Client, host, port, ConnectTimeout);
 			}
 			catch (Exception e)
 			{
@@ -234,25 +233,29 @@ namespace Sfs2X
 			}
 			Enqueue(conn, () => Dispatch(SFSEvent.CONNECTION, "success", true));
 
-			try
+			do
 			{
-				ISFSObject message;
-				while ((message = Protocol.ReadFrame(conn.Stream)) != null)
+				try
 				{
-					var m = message;
-					Enqueue(conn, () => HandleMessage(m));
+					ISFSObject message;
+					while ((message = Protocol.ReadFrame(conn.Stream)) != null)
+					{
+						var m = message;
+						Enqueue(conn, () => HandleMessage(m));
+					}
 				}
-			}
-			catch (Exception e)
-			{
-				if (!conn.Manual)
+				catch (Exception e)
 				{
-					Log(LogLevel.INFO, "Socket read ended: " + e.Message);
+					if (!conn.Manual)
+					{
+						Log(LogLevel.INFO, "Socket read ended: " + e.Message);
+					}
 				}
-			}
-			conn.Client.Close();
-			if (!conn.Manual)
-			{
+				conn.Client.Close();
+				if (conn.Manual)
+				{
+					return;
+				}
 				lock (sync)
 				{
 					if (connection == conn)
@@ -260,13 +263,63 @@ namespace Sfs2X
 						isConnected = false;
 					}
 				}
-				Enqueue(conn, () =>
-				{
-					connection = null;
-					ClearSession();
-					Dispatch(SFSEvent.CONNECTION_LOST, "reason", "unknown");
-				});
 			}
+			while (Reconnect(conn, host, port));
+			Enqueue(conn, () =>
+			{
+				connection = null;
+				ClearSession();
+				Dispatch(SFSEvent.CONNECTION_LOST, "reason", "unknown");
+			});
+		}
+
+		private static NetworkStream Open(TcpClient client, string host, int port, int timeout)
+		{
+			if (!client.ConnectAsync(host, port).Wait(timeout))
+			{
+				throw new TimeoutException("Connection timed out after " + timeout + " ms");
+			}
+			return client.GetStream();
+		}
+
+		/// <summary>
+		/// After the socket ended without Disconnect: CONNECTION_RETRY, then new sockets to the same
+		/// address until one connects (CONNECTION_RESUME, true) or ReconnectionSeconds of wall clock
+		/// pass or Disconnect is called (false). The server sees a new connection, so the game logs in again.
+		/// </summary>
+		private bool Reconnect(Connection conn, string host, int port)
+		{
+			Enqueue(conn, () => Dispatch(SFSEvent.CONNECTION_RETRY));
+			var deadline = DateTime.UtcNow.AddSeconds(ReconnectionSeconds);
+			while (!conn.Manual && DateTime.UtcNow < deadline)
+			{
+				var client = new TcpClient { NoDelay = true };
+				try
+				{
+					var stream = Open(client, host, port, Math.Max(1, (int)(deadline - DateTime.UtcNow).TotalMilliseconds));
+					lock (sync)
+					{
+						if (connection != conn)
+						{
+							client.Close();
+							return false;
+						}
+						conn.Client = client;
+						conn.Stream = stream;
+						isConnected = true;
+					}
+					Log(LogLevel.INFO, "Connection resumed");
+					Enqueue(conn, () => Dispatch(SFSEvent.CONNECTION_RESUME));
+					return true;
+				}
+				catch (Exception e)
+				{
+					client.Close();
+					Log(LogLevel.INFO, "Reconnection failed: " + (e is AggregateException ae && ae.InnerException != null ? ae.InnerException : e).Message);
+					Thread.Sleep(RetryInterval);
+				}
+			}
+			return false;
 		}
 
 		/// <summary>
