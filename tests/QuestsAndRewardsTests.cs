@@ -44,6 +44,12 @@ public class QuestsAndRewardsTests
 			Assert.Equal("Arena Regular", game.OnServer(p => p.Quests[1].GetUtfString("title")));
 			Assert.Equal(0, game.OnServer(p => p.ExchangesLeft));
 			Assert.All(new[] { 1, 2, 3 }, i => Assert.Null(Engine.FindByPath("Quest" + i + "/DeleteButton")));
+
+			game.Load("MainScene");
+			game.Tap("RankWidget");
+			Assert.True(game.Until(() => Engine.FindByPath("Quest3/Title") != null && game.Text("Quest3/Title") != ""), "quests not shown again");
+			Assert.Equal("Arena Regular", game.Text("Quest2/Title"));
+			Assert.All(new[] { 1, 2, 3 }, i => Assert.Null(Engine.FindByPath("Quest" + i + "/DeleteButton")));
 			game.AssertNoExceptions();
 		}
 	}

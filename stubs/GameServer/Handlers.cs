@@ -414,8 +414,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// { widget_id, id }: swaps an open, non-starter quest for the pool's next one. A refusal
-		/// answers widget_id -1, which no widget takes.
+		/// { widget_id, id }: swaps an open, non-starter quest for the pool's next one, then pushes
+		/// the quest list, which the game keeps. A refusal answers widget_id -1, which no widget takes.
 		/// </summary>
 		private void ExchangeQuest(Session s, ISFSObject args)
 		{
@@ -430,6 +430,7 @@ namespace GameServer
 			p.Quests[p.Quests.IndexOf(quest)] = next;
 			p.ExchangesLeft--;
 			Send(s, "daily_quest.exchange_quest", Obj("widget_id", args.GetInt("widget_id"), "quest", next, "exchangesLeft", p.ExchangesLeft));
+			SendQuests(s);
 		}
 
 		/// <summary>
