@@ -69,10 +69,12 @@ public class InventoryTests
 			game.Run(0.5f);
 
 			game.TapChild(PlayerSteps.Row(5), "ScrollContent/ScrapButton");
-			Assert.Contains("Do you want to recycle this item for <color=#ffc547ff>50 Scrap", game.PopupText());
+			Assert.Contains("Do you want to recycle this item for <color=#ffc547ff>250 Scrap", game.PopupText());
+			int calls = TalkingDataGA.Calls.Count;
 			game.Tap("Popup/OkButton");
 			Assert.True(game.Until(() => game.OnServer(p => p.FindItem(rifle)) == null), "rifle not scrapped on the server");
-			Assert.Equal(3550, game.OnServer(p => p.Scrap));
+			Assert.Equal(3750, game.OnServer(p => p.Scrap));
+			Assert.True(game.Until(() => TalkingDataGA.Calls.Skip(calls).Contains("TDGAVirtualCurrency.OnReward(250,回收奖励)")), "no analytics reward of 250");
 			Assert.Equal(4, game.OnServer(p => p.Items.Count));
 			game.Run(0.5f);
 			Assert.DoesNotContain(game.Get<NewInventory>().GetComponentsInChildren<InventoryItem>(true), i => i.ItemData.ItemId == 5);
@@ -82,7 +84,7 @@ public class InventoryTests
 			Assert.Equal("1000", game.Text("UpgradeBagDialog/NextBagPriceText"));
 			game.Tap("UpgradeOkButton");
 			Assert.True(game.Until(() => game.OnServer(p => p.Build.Count) == 4), "slot not bought");
-			Assert.Equal(2550, game.OnServer(p => p.Scrap));
+			Assert.Equal(2750, game.OnServer(p => p.Scrap));
 			Assert.True(game.Until(() => Engine.FindByPath("RewardsBackground") != null));
 			while (Engine.FindByPath("RewardsBackground") != null)
 			{
