@@ -54,6 +54,12 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 	/// Energy taken for the own play, given back if the server refuses it.
 	/// </summary>
 	private int pendingCost;
+	/// <summary>
+	/// From a round result until its animations end. The own field frame takes drops again once
+	/// its part is shown, but the next round (and the turn timer's) begins only with
+	/// OnRoundResolvedAnims, so a drop before that is refused.
+	/// </summary>
+	private bool roundAnimating;
 
 	void Start()
 	{
@@ -189,17 +195,25 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 	{
 		OwnHeroWidget.SetEnergy(OwnHeroWidget.GetEnergy() + pendingCost);
 		pendingCost = 0;
+		BuildWidget.UpdateItemsStats(OwnHeroWidget.GetEnergy(), OppHeroWidget.GetEnergy());
 		BattleField.CantPlayOwn();
 	}
 
 	/// <summary>
 	/// The own cost is taken here, when the item is dropped; CommandAnimator takes only the
-	/// opponent's.
+	/// opponent's. The energy bar stops at 0, so only what it took is given back on a refusal.
 	/// </summary>
 	private void OnItemPlayed(IItemData item)
 	{
-		pendingCost = BuildWidget.GetCostOfItem(item);
-		OwnHeroWidget.SetEnergy(OwnHeroWidget.GetEnergy() - pendingCost);
+		if (roundAnimating)
+		{
+			BattleField.CantPlayOwn();
+			return;
+		}
+		int energy = OwnHeroWidget.GetEnergy();
+		OwnHeroWidget.SetEnergy(energy - BuildWidget.GetCostOfItem(item));
+		pendingCost = energy - OwnHeroWidget.GetEnergy();
+		BuildWidget.UpdateItemsStats(OwnHeroWidget.GetEnergy(), OppHeroWidget.GetEnergy());
 
 		if (OnPlayerPlayed != null)
 		{
@@ -213,6 +227,7 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 
 	private IEnumerator AnimateRound(RoundResolve roundResolve, bool gameEnded)
 	{
+		roundAnimating = true;
 		IItemData ownItem = null;
 		IItemData oppItem = null;
 		foreach (var play in roundResolve.PlayerPlays)
@@ -247,6 +262,7 @@ public class RoundResolver : MonoBehaviour, ICommandReceiver, IRoundResolveRecei
 		// wears off enables every slot again, so the slots' own blocks (uses run out, energy) are
 		// set after it.
 		BuildWidget.UpdateItemsStats(OwnHeroWidget.GetEnergy(), OppHeroWidget.GetEnergy());
+		roundAnimating = false;
 	}
 
 	/// <summary>

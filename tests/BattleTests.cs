@@ -102,6 +102,37 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ADropWhileTheRoundStillAnimatesIsRefusedAndTheOwnEnergyStaysTheServers()
+	{
+		using (var game = new GameRun())
+		{
+			var watch = game.Watch();
+			game.LoginPastTips().OnServer(p =>
+			{
+				p.Items.Find(i => i.GetInt("itemId") == 1).PutInt("cost", 40);
+				return 0;
+			});
+			var resolver = game.EnterPvpBattle();
+			game.Await(() => !game.Get<BattleHat>().BaseAnimator.GetBool("Shown"), "the overlay stays");
+			var field = game.Get<BattleField>();
+			bool ended = false;
+			resolver.OnRoundResolvedAnims += (item, over) => ended = true;
+			game.Type("drag Slot1 BattleField");
+			game.Await(() => watch.Results.Count > 1 && !field.OwnItem.PlayInProgress, "the field's round animation did not end");
+			Assert.False(ended, "the round's commands had ended");
+			// The knife again, unaffordable at 10 energy left; then the battery, which costs nothing.
+			Driver.Execute("drag Slot1 BattleField", System.IO.TextWriter.Null);
+			Driver.Execute("drag Slot3 BattleField", System.IO.TextWriter.Null);
+			Assert.False(ended, "the round's commands had ended before the drops");
+			game.Await(() => ended, "round not resolved");
+			game.Run(1f);
+			Assert.Equal(new[] { "{itemIndex:0}" }, watch.Requests("game.play"));
+			Assert.Equal(watch.Vitals(resolver.OwnName).Energy, resolver.OwnHeroWidget.GetEnergy());
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
 	public void TheTutorialAfterTheMovieIsPlayedOfflineAgainstTheGoatToItsEndRefusingAMisplacedAndAnUnaffordablePlay()
 	{
 		using (var game = new GameRun())
