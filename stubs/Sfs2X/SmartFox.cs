@@ -205,7 +205,7 @@ namespace Sfs2X
 			catch (Exception e)
 			{
 				conn.Client.Close();
-				string message = (e is AggregateException ae && ae.InnerException != null ? ae.InnerException : e).Message;
+				string message = MessageOf(e);
 				lock (sync)
 				{
 					if (connection == conn)
@@ -283,6 +283,14 @@ namespace Sfs2X
 		}
 
 		/// <summary>
+		/// The reason of a failed Open: Wait wraps the socket's own error.
+		/// </summary>
+		private static string MessageOf(Exception e)
+		{
+			return (e is AggregateException ae && ae.InnerException != null ? ae.InnerException : e).Message;
+		}
+
+		/// <summary>
 		/// After the socket ended without Disconnect: CONNECTION_RETRY, then new sockets to the same
 		/// address until one connects (CONNECTION_RESUME, true) or ReconnectionSeconds of wall clock
 		/// pass or Disconnect is called (false). The server sees a new connection, so the game logs in again.
@@ -315,7 +323,7 @@ namespace Sfs2X
 				catch (Exception e)
 				{
 					client.Close();
-					Log(LogLevel.INFO, "Reconnection failed: " + (e is AggregateException ae && ae.InnerException != null ? ae.InnerException : e).Message);
+					Log(LogLevel.INFO, "Reconnection failed: " + MessageOf(e));
 					Thread.Sleep(RetryInterval);
 				}
 			}
