@@ -115,9 +115,9 @@ public class CharacterSceneUI : MonoBehaviour
 
             ConfirmationAnimator.SetBool(PARAM_SHOW_CONFIRM, true);
 
-            // This depends on UnlockCharacters having already run, because unlockedPortraits is
-            // set only there.
-            bool isUnlocked = unlockedPortraits.Contains(character.Character.ToString());
+            // unlockedPortraits is set only in UnlockCharacters; until then every character counts as
+            // locked.
+            bool isUnlocked = unlockedPortraits != null && unlockedPortraits.Contains(character.Character.ToString());
 
             Singleton<Logger>.Instance.Log(LogTag.CharacterSelect, "OnCharacterClick isUnlocked = " + isUnlocked);
 

@@ -93,10 +93,9 @@ public class EmotesWidget : MonoBehaviour, ICommandReceiver
 	}
 
 	/// <summary>
-	/// Named Destroy rather than OnDestroy, so Unity does not call it on its own. It also assumes
-	/// both character names were set, because the definitions are dereferenced.
+	/// Assumes both character names were set, because the definitions are dereferenced.
 	/// </summary>
-	private void Destroy()
+	private void OnDestroy()
 	{
 		Singleton<Server>.Instance.Unsubscribe(this);
 		_emoteDefsOwn.Destroy();

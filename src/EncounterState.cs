@@ -19,8 +19,8 @@ public class EncounterState : MonoBehaviour {
 		next.SetActive(false);
 		locked.SetActive(false);
 
-		// This runs only when the inspector value differs from Locked, because SetState skips a
-		// state it already holds.
+		// The images are hidden, so no state is held: Locked always shows its image.
+		state = State.None;
 		SetState(State.Locked);
 	}
 

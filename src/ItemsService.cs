@@ -113,9 +113,7 @@ public class ItemsService : Singleton<ItemsService>, ICommandReceiver
 	public ItemData ItemDataFromSFSObject (ISFSObject dbItemData)
 	{
 		int itemId = dbItemData.GetInt ("itemId");
-		// The Dictionary indexer throws for an id that has no template before this null check can
-		// run.
-		if (itemTemplates [itemId] == null) {
+		if (!itemTemplates.ContainsKey (itemId)) {
 			Singleton<Logger>.Instance.Log ("Unknown item id " + itemId);
 			return null;
 		}
@@ -212,6 +210,9 @@ public class ItemsService : Singleton<ItemsService>, ICommandReceiver
 	ItemData AddItemToInventoryFromSFSData (ISFSObject itemDataObj)
 	{
 		ItemData itemData = ItemDataFromSFSObject (itemDataObj);
+		// An item without a template is skipped.
+		if (itemData == null)
+			return null;
 
 		Singleton<Logger>.Instance.Log (LogTag.Inventory, "Adding item " + itemData.ToString (), null);
 		OwnItems.Add (itemData);
@@ -243,10 +244,8 @@ public class ItemsService : Singleton<ItemsService>, ICommandReceiver
 
 	void RaiseInventoryInit ()
 	{
-		// InventoryInited is set only when someone is subscribed to the event; with no listeners
-		// it stays unset.
+		InventoryInited.SetValueAndReady (true);
 		if (InventoryInit != null) {
-			InventoryInited.SetValueAndReady (true);
 			InventoryInit ();
 		}
 	}
@@ -286,6 +285,9 @@ public class ItemsService : Singleton<ItemsService>, ICommandReceiver
 					return true;
                 }
 			} else if (info.Cmd.Equals ("shop.buy_build_slot")) {
+				// A refused purchase carries no item.
+				if (!(bool)info.Params ["result"])
+					return false;
 				ISFSObject newItem = (ISFSObject)info.Params ["newItem"];
 				string itemId = newItem.GetUtfString ("_id");
 				AddItemToEquippedItems (itemId);

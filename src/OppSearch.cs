@@ -10,6 +10,7 @@ public class OppSearch : MonoBehaviour
 
     private Animator animator;
     private ConsoleSounds sounds;
+    private Action shuffleFinished;
 
     void Start()
     {
@@ -33,14 +34,15 @@ public class OppSearch : MonoBehaviour
         CancelButton.interactable = false;
         Glow.enabled = false;
         PortraitShuffle.SetCharacter(portrait);
-        // Handler is added on every call and never removed, so a second match in the same scene
-        // closes the console and calls back for each added handler.
-        PortraitShuffle.ShuffleFinished += () => {
+        // The previous match's handler goes, so only this match closes the console and calls back.
+        PortraitShuffle.ShuffleFinished -= shuffleFinished;
+        shuffleFinished = () => {
             animator.SetBool("Openned", false);
             if (onShuffleFinished != null) {
                 onShuffleFinished();
             }
         };
+        PortraitShuffle.ShuffleFinished += shuffleFinished;
     }
 
     public void Close()

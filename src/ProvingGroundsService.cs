@@ -32,8 +32,6 @@ public class ProvingGroundsService : Singleton<ProvingGroundsService>, ICommandR
 			if (ecommand.Cmd == "proving_grounds.get_encounters_info")
 			{
 				var ea = (ISFSArray)ecommand.Params ["encountersInfo"];
-				// SetEncounters appends and never clears, so a repeated response adds duplicate
-				// encounters.
 				SetEncounters(ea);
 				EncountersInfo.SetValueAndReady(ea);
 				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersArray.Count = "+ea.Count, null);
@@ -59,6 +57,8 @@ public class ProvingGroundsService : Singleton<ProvingGroundsService>, ICommandR
 
 	void SetEncounters(ISFSArray encountersArray)
 	{
+		// A repeated response replaces the list.
+		encounters.Clear();
 		for (var i = 0; i < encountersArray.Size(); i++)
 		{
 			var sfsenc = encountersArray.GetSFSObject(i);

@@ -46,7 +46,10 @@ public class QuestCompleteWidget : MonoBehaviour
 			// The shown entry stays at the head until Show calls back, so the count is never 1
 			// while a chain runs.
 			QuestDescriptionQueue.Dequeue();
-			StartCoroutine(AnimateNextQuest());
+			// With the queue empty, the next entry starts its own chain.
+			if (QuestDescriptionQueue.Count > 0) {
+				StartCoroutine(AnimateNextQuest());
+			}
 		});
 	}
 }

@@ -14,10 +14,7 @@ public class RemoveInteractionBlockerWhenItemClicked : MonoBehaviour
 		ItemsDetailedViewShower.ItemDescriptionClosed += OnItemDescriptionClosed;
 	}
 
-	/// <summary>
-	/// Unity calls OnDisable, so this method never runs by that name.
-	/// </summary>
-	void OnDisabled()
+	void OnDestroy()
 	{
 		ItemClickable.ItemClicked -= OnItemDescriptionShown;
 		ItemsDetailedViewShower.ItemDescriptionClosed -= OnItemDescriptionClosed;

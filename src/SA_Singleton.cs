@@ -28,8 +28,7 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour {
     /// <value>The instance.</value>
     public static T Instance {
         get {
-            // OnDestroy also sets this flag, so once any instance is destroyed, Instance returns
-            // null for the rest of the session.
+            // Set on quit, so no new instance is created while the application shuts down.
             if (applicationIsQuitting) {
                 return null;
             }
@@ -71,7 +70,6 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour {
 
     protected virtual void OnDestroy() {
         _instance = null;
-        applicationIsQuitting = true;
     }
 
     protected virtual void OnApplicationQuit() {

@@ -89,9 +89,10 @@ public class ShopSceneTips : MonoBehaviour {
         UpgradeBagHandTip.HideTip();
         UpgradeBagTextbox.Hide().OnComplete(() => {
             UpgradeBagTipsWrapper.SetActive(false);        
+            CheckForTips();
         });
         BuyUpgradeButton.onClick.RemoveListener(BuyBagClicked);
-        // Marking the bag done here lets the next CheckForTips call move on to the item box tip.
+        // Marking the bag done here lets the CheckForTips after the hide move on to the item box tip.
         Singleton<TipsService>.Instance.BuyFirstWeaponBag_Shown();
     }
 

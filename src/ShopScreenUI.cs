@@ -340,6 +340,7 @@ public class ShopScreenUI : MonoBehaviour, ICommandReceiver
 					ShowRewardsWidget();
 				} else {
 					Singleton<Logger>.Instance.Log(LogTag.ShopScreen, "Uh-oh! Couldn't upgrade bag");
+					EnableInteractivity();
 				}
 
 				return false;

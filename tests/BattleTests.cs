@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Example;
 using Sfs2X.Entities.Data;
 using UnityEngine;
@@ -75,6 +77,8 @@ public class BattleTests
 			game.Await(() => Application.loadedLevelName == "MainScene" && game.Screen() == MainSceneState.Play2, "not back on Play2");
 			Assert.Equal((3600, 3), game.OnServer(p => (p.Scrap, p.RankStars)));
 			Assert.Equal(new[] { "{roomId:1}" }, watch.Requests("game.quit"));
+			var receivers = (List<ICommandReceiver>)typeof(Server).GetField("receivers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Singleton<Server>.Instance);
+			Assert.DoesNotContain(receivers, r => r is EmotesWidget);
 			game.AssertNoExceptions();
 		}
 	}

@@ -35,4 +35,16 @@ public class CharacterTests
 			game.AssertNoExceptions();
 		}
 	}
+
+	[Fact]
+	public void AnotherPortraitTappedBeforeTheUnlockedOnesArriveCountsAsLocked()
+	{
+		using (var game = new GameRun(serverUp: false).TutorialSeen())
+		{
+			game.Load("CharacterScene");
+			game.Tap("jack");
+			Assert.False(game.Find("ConfirmButton").GetComponent<Button>().interactable);
+			game.AssertNoExceptions();
+		}
+	}
 }

@@ -41,10 +41,17 @@ public class ConnectionTests
 	}
 
 	[Fact]
-	public void APauseOfMoreThanThirtySecondsDisconnectsAShortOneDoesNot()
+	public void APauseOfMoreThanThirtySecondsDisconnectsAShortOneDoesNotAndTheRetryLoadsTheInventoryAndLadderAgain()
 	{
 		using (var game = new GameRun().LoginAsGuest())
 		{
+			game.OnServer(p =>
+			{
+				var unknown = game.GameServer.NewItem(1);
+				unknown.PutInt("itemId", 999);
+				p.Items.Add(unknown);
+				return 0;
+			});
 			game.Type("pause 5");
 			game.Run(1f);
 			Assert.True(GameRun.Online);
@@ -52,6 +59,13 @@ public class ConnectionTests
 			game.Type("pause 31");
 			Assert.True(game.Until(() => game.PopupText()?.Contains("Disconnected from server") == true), "no disconnected popup");
 			Assert.False(GameRun.Online);
+
+			game.Tap("OkButton");
+			Assert.True(game.Until(() => GameRun.Online), "not online again");
+			game.Run(2f);
+			// The item without a template is skipped; the ladder is replaced, not added to.
+			Assert.Equal(5, Singleton<ItemsService>.Instance.OwnItems.Count);
+			Assert.Equal(8, Singleton<ProvingGroundsService>.Instance.GetEncounters().Count);
 			game.AssertNoExceptions();
 		}
 	}

@@ -97,6 +97,7 @@ public class MainMenuTests
 			Assert.True(game.Until(() => game.Shown("UpgradeBagTipsWrapper")), "no first-bag tip");
 			Assert.Equal(MainSceneState.Shop1, game.Screen());
 			game.Tap("UpgradeBagButton");
+			Assert.True(game.Until(() => game.Shown("BuyItemTipsWrapper")), "no item-box tip after the bag");
 			prefs = game.SavedPrefs();
 			game.AssertNoExceptions();
 		}

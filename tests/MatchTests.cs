@@ -35,6 +35,26 @@ public class MatchTests
 		}
 	}
 
+	[Fact]
+	public void AfterTheOpponentCancelsTheNextOneFoundIsConfirmedOnce()
+	{
+		using (var game = new GameRun())
+		{
+			var watch = game.Watch();
+			game.LoginPastTips().ToPlay2();
+			var play = game.Get<Play2>();
+			game.Tap("SearchButton");
+			game.Await(() => play.OppNameText.text != "", "no opponent found");
+			game.Push("match.cancel_opponent", GameServer.Server.Obj());
+			game.Run(0.3f);
+			game.Tap("SearchButton");
+			game.Await(game.InBattle, "no battle");
+			Assert.Equal(2, watch.Requests("match.join").Length);
+			Assert.Single(watch.Requests("match.confirm"));
+			game.AssertNoExceptions();
+		}
+	}
+
 	static string[] RewardsShown(GameRun game)
 	{
 		return game.Get<RewardsWidget>().GetComponent<Animator>().TriggersSet.Where(t => t.StartsWith("Show")).ToArray();

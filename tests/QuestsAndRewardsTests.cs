@@ -98,6 +98,33 @@ public class QuestsAndRewardsTests
 	}
 
 	[Fact]
+	public void AQuestCompletedWhileTheNoticesPauseIsShownOnce()
+	{
+		using (var game = new GameRun().LoginPastTips())
+		{
+			var ids = game.OnServer(p => p.Quests.Select(q => q.GetUtfString("_id")).ToArray());
+			var notice = game.Get<QuestCompleteWidget>().Description;
+			game.Push("daily_quest.complete_quest", O("id", ids[1]));
+			Assert.True(game.Until(() => notice.IsShown, 6f), "no complete notice");
+			Assert.True(game.Until(() => !notice.IsShown, 6f), "the notice stays");
+			game.Push("daily_quest.complete_quest", O("id", ids[2]));
+			int appearances = 0;
+			bool shown = false;
+			for (int i = 0; i < 120; i++)
+			{
+				game.Run(0.1f);
+				if (notice.gameObject.activeSelf && !shown)
+				{
+					appearances++;
+				}
+				shown = notice.gameObject.activeSelf;
+			}
+			Assert.Equal(1, appearances);
+			game.AssertNoExceptions();
+		}
+	}
+
+	[Fact]
 	public void OpeningBoxesShowsTheBoxQuestsProgressItsNoticeAndLetsItBeClaimed()
 	{
 		using (var game = new GameRun().LoginPastTips())

@@ -74,6 +74,17 @@ public class ShopTests
 			game.Run(0.5f);
 			Assert.Equal(4, game.OnServer(p => p.Build.Count));
 			Assert.Equal(2500, game.OnServer(p => p.Scrap));
+			game.Tap("OkButton");
+
+			// The client counts 6000 scrap, the server refuses with 0.
+			game.SetScrap(6000);
+			game.OnServer(p => p.Scrap = 0);
+			game.Tap("UpgradeBagButton");
+			game.Tap("UpgradeOkButton");
+			game.Run(0.5f);
+			Assert.Equal(4, game.OnServer(p => p.Build.Count));
+			Assert.False(game.Get<MainMenuHeader>().Hidden);
+			Assert.False(game.Shown("ShortcutMenu/Blocker"));
 			game.AssertNoExceptions();
 		}
 	}

@@ -24,6 +24,14 @@ public class LoggedServer_NotLoggedGC : HandlerState
 	public override void OnEvent (FSMEvent e)
 	{
 		base.OnEvent(e);
+
+		// Connection can be lost any time
+		var connLost = e as Evt_ConnectionLost;
+		if( connLost != null )
+		{
+			GoToState( typeof(ServerFailed_GC), connLost );
+			return;
+		}
 		
 		var evt = e as Evt_GCResult;
 		if( evt != null )
