@@ -187,9 +187,7 @@ public class AdManager : MonoBehaviour
             double spanSeconds = 上次广告时间差秒(placementID);
             if (spanSeconds < time)
             {
-                // The wait shown uses adSeconds, not the time argument, so it only matches when
-                // time equals 300.
-                Debug.Log("再等待：" + (adSeconds - spanSeconds) + "秒");
+                Debug.Log("再等待：" + (time - spanSeconds) + "秒");
                 return false;
             }
         }
@@ -239,8 +237,8 @@ public class AdManager : MonoBehaviour
             }
             else
             {
-                // The reference is kept after hiding, so later presses call Hide on the same popup
-                // and never build a new one.
+                // Hide destroys the dialog when its animation ends; the reference then reads as
+                // null, so the next press builds a new one.
                 progressPopup.Hide();
             }
         }

@@ -330,7 +330,7 @@ public class ArenaScript : MonoBehaviour, ICommandReceiver
             // down 120 * size and then back up to 80 * size; at size 1 that is 120 down, then 80
             // from the start.
             anim.Append(tableTransform.DOAnchorPos(new Vector2(tableTransform.anchoredPosition.x, tableTransform.anchoredPosition.y - (80f * pouchSizes[pouchIndex])), 0.25f));
-            anim.OnComplete(() => { PouchParticles.gameObject.SetActive(true); });
+            anim.AppendCallback(() => { PouchParticles.gameObject.SetActive(true); });
         }
         return anim;
     }

@@ -167,7 +167,7 @@ public class ContextualHandTip : MonoBehaviour {
         }
 
         SetStateUp();
-        Sequence sq = DOTween.Sequence();
+        Sequence sq = DOTween.Sequence().SetId(transform);
         sq.AppendInterval(0.5f);
         sq.AppendCallback(ChangeTapTipDown);
         sq.Play();
@@ -178,7 +178,7 @@ public class ContextualHandTip : MonoBehaviour {
             return;
         }
         SetStateDown();
-        Sequence sq = DOTween.Sequence();
+        Sequence sq = DOTween.Sequence().SetId(transform);
         sq.Append(Circle.transform.xDOShow(0.25f));
         sq.AppendInterval(0.5f);
         sq.AppendCallback(HideTapCircle);

@@ -32,9 +32,11 @@ public class DraggableItemFrame : MonoBehaviour,
 			this.isInteractable = value;
 			if (!this.isInteractable) {
 				GetComponent<ItemFrame>().Selected = false;
-				// The cancel is raised only if a drag is running, and only once per drag.
+				// The cancel is raised only if a drag is running, and only once per drag; the reset
+				// swallows the rest of that gesture, so its pointer-up is no click.
 				if (this.beingDragged) {
 					this.beingDragged = false;
+					this.isReset = true;
 					RaiseItemDragCancelled();
 				}
 			}

@@ -198,9 +198,10 @@ public class EmotesWidget : MonoBehaviour, ICommandReceiver
 
 	private void PlayEmotion(RectTransform button)
 	{
-		// Hiding first makes every button non-interactable at once, which stops a double send
-		// before the cooldown starts.
+		// Hiding first makes every button non-interactable at once, and clearing the flag keeps
+		// buttons shown again before the cooldown starts non-interactable, which stops a double send.
 		HideEmoteButtons(allButtons.IndexOf(button));
+		_buttonsEnabled = false;
 		String emoteName = button.name;
 
 		Sequence animBtn = DOTween.Sequence();

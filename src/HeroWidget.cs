@@ -45,6 +45,7 @@ public class HeroWidget : MonoBehaviour
     public Animator EnergyLeakAnimator;
 
     private Dictionary<string, Animator> animatorForEffect;
+    private Dictionary<Text, Coroutine> labelCounts = new Dictionary<Text, Coroutine>();
 
     /// <summary>
     /// Setting a different value swaps the health bar colours, so the bar's colour state follows
@@ -175,14 +176,14 @@ public class HeroWidget : MonoBehaviour
         DefendedText.text = defended.ToString();
 
         var defendedGO = DefendedText.transform.parent.gameObject;
-        // Finishing any tween running on this object lets a new block pop-up restart from scale 0
-        // instead of stacking.
-        DOTween.Complete(defendedGO.GetInstanceID());
+        // Finishing the previous pop-up, without its fade and hide callbacks, lets a new block
+        // pop-up restart from scale 0 instead of stacking.
+        DOTween.Complete(defendedGO.GetInstanceID(), false);
 
         defendedGO.SetActive(true);
         defendedGO.transform.localScale = Vector3.zero;
 
-        Sequence sequence = DOTween.Sequence();
+        Sequence sequence = DOTween.Sequence().SetId(defendedGO.GetInstanceID());
         // The scale-in takes a quarter of TEXT_CHANGE_ANIM and the hold takes the remaining three
         // quarters. With 1.5 that is 0.375 s and then 1.125 s, followed by the fade.
         sequence
@@ -221,10 +222,14 @@ public class HeroWidget : MonoBehaviour
 
         AnimateText(changeText, value - fromValue);
 
-        // The running label count is stopped before a new one starts, so two coroutines never
+        // The label's running count is stopped before a new one starts, so two coroutines never
         // write the label at once.
-        StopCoroutine("AnimateLabelTo");
-        StartCoroutine(AnimateLabelTo(label, fromValue, value));
+        Coroutine running;
+        if (labelCounts.TryGetValue(label, out running) && running != null)
+        {
+            StopCoroutine(running);
+        }
+        labelCounts[label] = StartCoroutine(AnimateLabelTo(label, fromValue, value));
     }
 
     private void AnimateText(GameObject changeText, int textVal)

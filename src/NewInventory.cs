@@ -413,8 +413,11 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
 
     EquipTip.gameObject.SetActive(true);
 
-    // Clears references only. Sequences from an earlier pick should already be paused by
-    // CancelEquip.
+    // Sequences from an earlier pick are killed before their references are dropped, as a pick
+    // still pending was never paused by CancelEquip.
+    foreach (Sequence blinkerAnimation in blinkerAnimations.Values) {
+      blinkerAnimation.Kill();
+    }
     blinkerAnimations.Clear();
 
     Transform slotsTransform = EquippedItems.Find("Slots");

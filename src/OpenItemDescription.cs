@@ -5,7 +5,7 @@ public class OpenItemDescription : MonoBehaviour
 	public ItemDetailedView ItemDetailedView;
 	public ContextualHandTip HandTip;
 
-	void Start()
+	void OnEnable()
 	{
 		HandTip.ShowTapTip();
 

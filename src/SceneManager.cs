@@ -124,7 +124,12 @@ public class SceneManager : MonoBehaviour, ICommandReceiver
 		// somewhere between the state and the new state.
 		SwipeGesture.enabled = false;
 		SetState (state, true);
-		SwipeGesture.enabled = true;
+		// Swiping comes back when the snap ends, or at once when nothing is animating.
+		if (snapAnim != null && snapAnim.IsActive ()) {
+			snapAnim.OnComplete (() => SwipeGesture.enabled = true);
+		} else {
+			SwipeGesture.enabled = true;
+		}
 	}
 
 	private void AnimateToState (MainSceneState state) {

@@ -87,14 +87,17 @@ public class SlotScript : MonoBehaviour, ICommandReceiver {
   }
 
   private void ShowRewardsWidget() {
-    // Adds a new handler on every success without removing old ones, so earlier handlers fire
-    // again. It focuses the last equipped item, assumed to be the one granted.
-    RewardsWidget.RewardsFinished += () => {
+    // The handler removes itself, so it runs once for this purchase. It focuses the last
+    // equipped item, assumed to be the one granted.
+    Action onRewardsFinished = null;
+    onRewardsFinished = () => {
+      RewardsWidget.RewardsFinished -= onRewardsFinished;
       Dictionary<string, object> funcParams = new Dictionary<string, object>();
       funcParams.Add("itemData", Singleton<ItemsService>.Instance.EquippedItems[Singleton<ItemsService>.Instance.EquippedItems.Length - 1]);
       InternalCommand focusItem = new InternalCommand("inventory.focusitem", funcParams);
       Singleton<Server>.Instance.Send(focusItem);
     };
+    RewardsWidget.RewardsFinished += onRewardsFinished;
     RewardsWidget.ShowRewards();
   }
 }

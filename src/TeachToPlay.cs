@@ -23,9 +23,10 @@ public class TeachToPlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unity calls OnDisable, so these handlers are never removed by this method.
+	/// Removes the handlers at destroy: a hidden tip still needs Hid, and Awake and Start do not
+	/// run again.
 	/// </summary>
-	void OnDisabled()
+	void OnDestroy()
 	{
 		var tipScript = GetComponent<TipScript>();
 
