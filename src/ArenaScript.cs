@@ -338,7 +338,7 @@ public class ArenaScript : MonoBehaviour, ICommandReceiver
     private Sequence UpdateWinsAnim(int wins)
     {
         Sequence anim = DOTween.Sequence();
-        ZeroWinsLight.GetComponent<Image>().DOFade(1, 0.5f).OnComplete(() => { ZeroWinsLight.SetActive(false); });
+        ZeroWinsLight.GetComponent<Image>().DOFade(0, 0.5f).OnComplete(() => { ZeroWinsLight.SetActive(false); });
         // Rotation time grows with the count, for example 4 wins turn the needle over 1.0 seconds,
         // and this tween runs outside the returned sequence.
         WinsArrow.transform.DORotate(new Vector3(WinsArrow.transform.localRotation.x, WinsArrow.transform.localRotation.y, arrowZRotations[wins]), (wins + 1) * 0.2f);

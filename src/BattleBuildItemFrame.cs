@@ -285,7 +285,10 @@ public class BattleBuildItemFrame : MonoBehaviour {
         image.color = glowColor;
         
         // LocalAxisAdd makes a full 360-degree turn actually rotate. The loop runs until the tween
-        // is paused.
+        // is paused, or killed when the highlight is shown again.
+        if (highlightAnim != null) {
+            highlightAnim.Kill();
+        }
         highlightAnim = texturedFrame.transform
             .DORotate(new Vector3(0,0, 360), RotateSpeed, RotateMode.LocalAxisAdd)
             .SetEase(Ease.Linear)

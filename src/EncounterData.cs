@@ -61,9 +61,8 @@ public class EncounterData
     }
 
     private string GetRandomTaunt(ISFSArray taunts) {
-        // Missing list returns null; an empty list makes Next(0) return 0, so GetElementAt reads
-        // an absent index.
-        if (taunts != null) {
+        // A missing or empty list returns null.
+        if (taunts != null && taunts.Size() > 0) {
             return taunts.GetElementAt(rand.Next(taunts.Size())) as string;
         }
         return null;

@@ -93,7 +93,7 @@ public class HeroWidget : MonoBehaviour
         };
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         if (StatusEffectWidget != null)
         {

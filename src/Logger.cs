@@ -50,7 +50,8 @@ public class Logger : Singleton<Logger>
 	public void Log(LogTag tag, string msg, string stackTrace = null)
 	{
 		var totalMsg = string.Format("[{0}] {1}", tag.ToString(), msg);
-		if (stackTrace != null)
+		// The editor has no writer thread, so there the entry only goes to the console.
+		if (stackTrace != null && !Application.isEditor)
 		{
 			Log(totalMsg, stackTrace);
 		} else

@@ -413,7 +413,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
 
     EquipTip.gameObject.SetActive(true);
 
-    // Clears references only. Sequences from an earlier pick should already be paused by
+    // Clears references only. Sequences from an earlier pick should already be killed by
     // CancelEquip.
     blinkerAnimations.Clear();
 
@@ -430,7 +430,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       Sequence blinkerAnimation = DOTween.Sequence();
       blinkerAnimation.Append(blinkerImage.DOFade(0.25f, 1));
       blinkerAnimation.Append(blinkerImage.DOFade(0, 1));
-      // Restarting on completion makes the 1 s up, 1 s down fade loop until CancelEquip pauses it.
+      // Restarting on completion makes the 1 s up, 1 s down fade loop until CancelEquip kills it.
       blinkerAnimation.OnComplete(() => blinkerAnimation.Restart());
       blinkerAnimations.Add(blinkerImage, blinkerAnimation);
 
@@ -511,7 +511,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     waitingForCancelEquip = false;
 
     foreach (KeyValuePair<Image, Sequence> blinkerAnimation in blinkerAnimations) {
-      blinkerAnimation.Value.Pause();
+      blinkerAnimation.Value.Kill();
       blinkerAnimation.Key.DOFade(0, 0);
     }
 
@@ -544,9 +544,11 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     Category focusCategory = Category.Weapons;
     RectTransform focusingCatScrollView = null;
     int position = 0;
-    // Scans all lists, Compare included. A later match overwrites an earlier one, so a compared
-    // item can resolve to its duplicate; the break only leaves the inner loop.
+    // Scans the type lists only; Compare holds duplicates, whose index is not the type view's.
     foreach (KeyValuePair<Category, List<InventoryItem>> keyValuePair in categoryToObjCollection) {
+      if (keyValuePair.Key == Category.Compare) {
+        continue;
+      }
       for (int i = 0; i < keyValuePair.Value.Count; i++) {
         InventoryItem item = keyValuePair.Value[i];
         if (item.ItemData.ID != itemData.ID) {

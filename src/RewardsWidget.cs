@@ -53,13 +53,12 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 	}
 
 	/// <summary>
-	/// Only one scrap amount, portrait and bag size are kept, so a second command of the same kind
-	/// overwrites the value for both queued entries.
+	/// Each kind keeps its own queue of values, dequeued in step with its entries of the reward queue.
 	/// </summary>
-	private int scrap;
-	private string portrait;
+	private Queue<int> scraps = new Queue<int>();
+	private Queue<string> portraits = new Queue<string>();
 	Queue<ItemData> items;
-	private int bagSize;
+	private Queue<int> bagSizes = new Queue<int>();
 
 	private RewardsSounds sounds;
 
@@ -86,7 +85,7 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 		{
 			if(c.Cmd == "reward.bag")
 			{
-				bagSize = (int)c.Params["bagSize"];
+				bagSizes.Enqueue((int)c.Params["bagSize"]);
 				rewardQueue.Enqueue(RewardType.Bag);
 				RaiseRewardInitOnce ();
 				return true;
@@ -94,7 +93,8 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 
 			if(c.Cmd == "reward.scrap")
 			{
-				scrap = (int)c.Params["scrap"];
+				var scrap = (int)c.Params["scrap"];
+				scraps.Enqueue(scrap);
 				rewardQueue.Enqueue(RewardType.Scrap);
 				RaiseRewardInitOnce ();
 				Singleton<AnalyticsService>.Instance.PlayerEarnedFromThePit(scrap);
@@ -102,7 +102,7 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 			}
 
 			if (c.Cmd == "reward.portrait") {
-				portrait = (string)c.Params ["portrait"];
+				portraits.Enqueue((string)c.Params ["portrait"]);
 				rewardQueue.Enqueue (RewardType.Portrait);
 				RaiseRewardInitOnce ();
 				return true;
@@ -215,13 +215,13 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 		switch (rewardQueue.Dequeue())
 		{
 			case RewardType.Scrap:
-				return ShowScrap(scrap);
+				return ShowScrap(scraps.Dequeue());
 			case RewardType.Portrait:
-				return  ShowPortrait(portrait);
+				return  ShowPortrait(portraits.Dequeue());
 			case RewardType.Item:
 				return  ShowItem(items.Dequeue());
 			case RewardType.Bag:
-				return ShowBag(bagSize);
+				return ShowBag(bagSizes.Dequeue());
 		}
 		return null;
 	}

@@ -28,13 +28,15 @@ public class SA_IdFactory
         }
     }
 
+    // One generator for every read, so two reads in quick succession do not share a seed.
+    static readonly Random random = new Random();
+
     public static string RandomString
     {
         get
         {
             string glyphs = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 
-            Random random = new Random();
             // Picks eight characters, each drawn from the 36 uppercase letters and digits.
             string resultToken = new string(Enumerable.Repeat(glyphs, 8).Select(s => s[random.Next(s.Length)]).ToArray());
             return resultToken;

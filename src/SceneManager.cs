@@ -197,10 +197,9 @@ public class SceneManager : MonoBehaviour, ICommandReceiver
     
 	#region User drag
 	void OnUserBeginDrag() {
-		// A drag stops a running snap so the finger takes over; the paused tween is dropped, not
-		// killed.
+		// A drag stops a running snap so the finger takes over; the tween is killed and dropped.
 		if (snapAnim != null) {
-			snapAnim.Pause();
+			snapAnim.Kill();
 			snapAnim = null;
 		}
 	}

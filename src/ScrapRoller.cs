@@ -209,9 +209,9 @@ public class ScrapRoller : MonoBehaviour {
 
 	private void RaiseAnimationEnd()
 	{
+		IsAnimating = false;
 		if (AnimationEnd != null)
 		{
-			IsAnimating = false;
 			AnimationEnd();
 		}
 	}

@@ -39,9 +39,8 @@ public class ScrapScreen : MonoBehaviour {
 	public void OnScrapRewardChanged()
 	{
 		ScrapRewardText.text = ScrapReward.ToString();
-		// The icon is hidden for a zero reward but never shown again here.
-		if(ScrapReward == 0)
-			ScrapIcon.SetActive(false);
+		// The icon is hidden for a zero reward and shown for any other.
+		ScrapIcon.SetActive(ScrapReward != 0);
 		// Claiming becomes possible only once a reward value has arrived.
 		RewardTapper.interactable = true;
 	}

@@ -22,6 +22,7 @@ public class ScrapWidget : MonoBehaviour {
 			{
 				var delta = value - scrap;
 				scrapChanges.Enqueue(delta);
+				scrap = value;
 			}
 			else
 			{
@@ -73,7 +74,7 @@ public class ScrapWidget : MonoBehaviour {
 				sounds.PlaySound (sounds.ScrapWidgetCount);
 			}
 			var overflow = 0;
-			for(var i=0; ; i++)
+			for(var i=0; i < ScrapRollers.Length; i++)
 			{
 				// Carry or borrow from the lower digit is added before this digit's share is
 				// computed.

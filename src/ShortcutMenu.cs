@@ -66,6 +66,7 @@ public class ShortcutMenu : MonoBehaviour
 	{
 		Singleton<Logger>.Instance.Log("ShortcutMenu OnDestroy");
 		Singleton<ConnectionHandling.ConnectionHandler>.Instance.OnlineStatusChanged -= OnOnlineStatusChanged;
+		Singleton<EconomyService>.Instance.Scrap.Unsubscribe(OnScrapChanged);
 	}
 
 	public void SetState(MainSceneState state)

@@ -34,6 +34,7 @@ public class TutorialAndGameCenterTip : MonoBehaviour
 
     private void OnSpringboardTipTapped()
     {
+        SpringboardTip.Clicked -= OnSpringboardTipTapped;
         SpringboardTip.gameObject.SetActive( false );
 
         // Dismissing the springboard tip leads straight to the tutorial tip if it has not been
