@@ -94,7 +94,7 @@ public class HeroWidget : MonoBehaviour
         };
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         if (StatusEffectWidget != null)
         {
