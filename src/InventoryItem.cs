@@ -159,8 +159,8 @@ public class InventoryItem : ItemDetailedView
 	{
 		// -497 is the default rest position; x is 0 for the buttons and -994 for the descriptions.
 		float current = ScrollContent.transform.ToRect().anchoredPosition.x;
-		// The thresholds bracket -497 by 0.01, so a position already at rest stays at default in
-		// both directions.
+		// The thresholds bracket -497 by 0.01, so from rest a swipe right opens the buttons and a
+		// swipe left the descriptions.
 		if (current > -497.01f)
 		{
 			SnapToButtons();

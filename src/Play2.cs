@@ -96,8 +96,8 @@ public class Play2 : MonoBehaviour, ICommandReceiver
             return;
         }
 
-        // Exactly 3000 scrap is refused too, so the player needs more than 3000.
-        if (Singleton<EconomyService>.Instance.Scrap.Value <= 3000) {
+        // At least 3000 scrap is needed, as both popups say.
+        if (Singleton<EconomyService>.Instance.Scrap.Value < 3000) {
             PopupShower
                 .CreatePopup()
                 .SetTitle(Localization.Translate("Insufficient Scrap"))

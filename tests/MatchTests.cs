@@ -155,11 +155,11 @@ public class MatchTests
 			game.Await(() => Application.loadedLevelName == "MainScene" && game.Screen() == MainSceneState.Play2, "not back on Play2");
 			Assert.Equal((3650, false), game.OnServer(p => (p.Scrap, p.InArena)));
 
-			game.SetScrap(3000);
+			game.SetScrap(2999);
 			game.Tap("ArenaButton");
 			Assert.Contains("Insufficient Scrap", game.PopupText());
 			game.Run(0.5f);
-			Assert.Equal((3000, false), game.OnServer(p => (p.Scrap, p.InArena)));
+			Assert.Equal((2999, false), game.OnServer(p => (p.Scrap, p.InArena)));
 			Assert.Single(watch.Requests("arena.enter_arena"));
 			game.AssertNoExceptions();
 		}

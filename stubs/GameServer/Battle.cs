@@ -38,7 +38,7 @@ namespace GameServer
 	{
 		public const int PlayerHealth = 100, PlayerEnergy = 50;
 		public const int EarnWin = 50, EarnDraw = 25, EarnLoss = 10;
-		/// <summary>Play2 asks for more than 3000 scrap and says the arena costs 100.</summary>
+		/// <summary>Play2 asks for at least 3000 scrap and says the arena costs 100.</summary>
 		public const int ArenaMinScrap = 3000, ArenaPrice = 100, ArenaMaxWins = 12, ArenaMaxLoses = 3, ArenaWinScrap = 150;
 
 		private static readonly string[] BotAliases = { "Rustbucket", "Scrap Queen", "Sprocket", "Tin Tom", "Bolt" };
@@ -470,7 +470,7 @@ namespace GameServer
 		private void EnterArena(Session s, ISFSObject args)
 		{
 			var p = s.Player;
-			if (!p.InArena && p.Scrap > ArenaMinScrap)
+			if (!p.InArena && p.Scrap >= ArenaMinScrap)
 			{
 				p.Scrap -= ArenaPrice;
 				p.InArena = true;
@@ -484,7 +484,7 @@ namespace GameServer
 			}
 			else
 			{
-				Log(s, "  refused: " + p.Scrap + " scrap, more than " + ArenaMinScrap + " needed");
+				Log(s, "  refused: " + p.Scrap + " scrap, at least " + ArenaMinScrap + " needed");
 			}
 		}
 
