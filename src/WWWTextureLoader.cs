@@ -27,5 +27,7 @@ public class WWWTextureLoader : MonoBehaviour {
         }else {
             OnLoad( null );
         }
+        // Frees the request's buffers now rather than at garbage collection.
+        www.Dispose();
     }
 }

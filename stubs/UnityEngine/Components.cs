@@ -154,7 +154,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>No downloads in the stand-in: every request ends at once with an error.</summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		public WWW(string url)
 		{
@@ -165,6 +165,7 @@ namespace UnityEngine
 		public string error => "WWW is not available in the stand-in engine";
 		public Texture2D texture => null;
 		public override bool keepWaiting => false;
+		public void Dispose() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
