@@ -180,7 +180,7 @@ public class AdManager : MonoBehaviour
     }
 
     //可以显示视频广告返回true，不能返回false
-    public static bool CanShowRewardedVideo(double time = 300d, string placementID = "1")
+    public static bool CanShowRewardedVideo(double time = adSeconds, string placementID = "1")
     {
         if (PlayerPrefs.HasKey(placementID))
         {
