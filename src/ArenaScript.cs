@@ -262,8 +262,8 @@ public class ArenaScript : MonoBehaviour, ICommandReceiver
         {
             // Non-extension commands are only checked for type; all of them end up reported as not
             // handled.
-            InternalCommand command1 = command as InternalCommand;
-            if (command1 == null)
+            InternalCommand internalCommand = command as InternalCommand;
+            if (internalCommand == null)
             {
                 return false;
             }
