@@ -97,7 +97,6 @@ public class Awesometer : MonoBehaviour
     {
         var playerStarsPos = playerStars - 1;
         var board = rank.Stars - 3;
-        var val = barValues[board][playerStarsPos];
-        return val;
+        return barValues[board][playerStarsPos];
     }
 }
