@@ -266,8 +266,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
     }
 
     void IncreaseStats(Stat stat, int currentValue, int percent) {
-        int increasePct = percent;
-        int incremented = currentValue.IncreaseWithPercent(increasePct);
+        int incremented = currentValue.IncreaseWithPercent(percent);
         stat.SetStat(incremented);
     }
     void ScaleUpStat(Stat stat) {
