@@ -178,10 +178,10 @@ public class BattleBuildItemFrame : MonoBehaviour {
             case "Disable": {
                 int[] disabledItems = statusEffect.DisabledItems;
                 for (int i = 0; i < disabledItems.Length; i++) {
-                    int w = disabledItems[i];
+                    int disabledItem = disabledItems[i];
                     // itemIndex is the slot position passed in by the widget, matched against the
                     // effect's list.
-                    if (w == itemIndex) {
+                    if (disabledItem == itemIndex) {
                         Disabled = true;
                         break;
                     }
