@@ -127,11 +127,10 @@ public class BattleField : MonoBehaviour
     /// </summary>
     private bool IsInBattleField(Vector2 point)
     {
-        Vector3 localPointLocal = new Vector3(point.x, point.y);
-        localPointLocal = transform.worldToLocalMatrix.MultiplyPoint(localPointLocal);
+        Vector3 localPoint = new Vector3(point.x, point.y);
+        localPoint = transform.worldToLocalMatrix.MultiplyPoint(localPoint);
         var rectTransform = transform.ToRect();
-        var inBattleField = rectTransform.rect.Contains(localPointLocal);
-        return inBattleField;
+        return rectTransform.rect.Contains(localPoint);
     }
 
     void RaiseItemPlayed(IItemData itemData)
