@@ -68,8 +68,7 @@ public class CommandAnimator : MonoBehaviour {
             // only of underscores fails on the empty split.
             int id = int.Parse(gameObject.name.Split(new char[] {'_'}, StringSplitOptions.RemoveEmptyEntries)[0]);
             if (id == itemId) {
-                Animator itemAnimator = gameObject.GetComponent<Animator>();
-                return itemAnimator;
+                return gameObject.GetComponent<Animator>();
             }
         }
         throw new Exception("Base Animation GameObject Animator not found. Item id: " + itemId);
@@ -526,13 +525,11 @@ public class CommandAnimator : MonoBehaviour {
     }
 
     public void HitOpp() {
-        string playerName = playerNames[1];
-        HitOn(playerName);
+        HitOn(playerNames[1]);
     }
 
     public void HitOwn() {
-        string playerName = playerNames[0];
-        HitOn(playerName);
+        HitOn(playerNames[0]);
     }
 
     public void PlayDamageCommandOnOpp() {
