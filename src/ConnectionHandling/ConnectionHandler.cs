@@ -269,7 +269,7 @@ namespace ConnectionHandling {
 		/// Returns true for every handled server event, false for anything else.
 		/// </summary>
 		public bool Receive(Command command) {
-			if (command.Type == (string)SFSEvent.CONNECTION) {
+			if (command.Type == SFSEvent.CONNECTION) {
 				Evt_ConnectResult e = new Evt_ConnectResult (command.Params);
 				fsm.ReceiveEvent (e);
 				return true;
