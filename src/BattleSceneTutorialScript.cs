@@ -17,7 +17,7 @@ public class BattleSceneTutorialScript : MonoBehaviour
 	/// Count of rounds played; it picks which tips show, which items are enabled and the analytics
 	/// step.
 	/// </summary>
-	private int roundConter;
+	private int roundCounter;
 
 	public RoundResolver RoundResolver;
 	public NameAndPortraits NameAndPortraits;
@@ -126,16 +126,16 @@ public class BattleSceneTutorialScript : MonoBehaviour
 		rrData.PutSFSArray( "playerPlays", GenPlayerPlays( itemIndex, oppIndex ) );
 		var rr = new RoundResolve( rrData );
 
-		roundConter++;
+		roundCounter++;
 
-		AnalyticsService.Instance.PlayerReachedTutorialStep( roundConter );
+		AnalyticsService.Instance.PlayerReachedTutorialStep( roundCounter );
 
 		// Must follow the round increment so the next round's item is the one left enabled.
 		EnableDisableItemsOfPlayer();
 
 		// For the first three rounds, input stays blocked until the round animations end; from
 		// round 4 on play is free and the late tip is dropped.
-		if( roundConter < 4 )
+		if( roundCounter < 4 )
 			InteractionBlocker.SetActive( true );
 		else
 		{
@@ -173,7 +173,7 @@ public class BattleSceneTutorialScript : MonoBehaviour
 
 		foreach( var tip in Tips )
 		{
-			if( !tip.HasBeenShown && tip.ShowOnRound == roundConter )
+			if( !tip.HasBeenShown && tip.ShowOnRound == roundCounter )
 			{
 				tip.Show();
 				EnableDisableItemsOfPlayer();
@@ -226,7 +226,7 @@ public class BattleSceneTutorialScript : MonoBehaviour
 
 		// The first three rounds always answer with item 0; later rounds use item 2 when opponent
 		// energy is below 20, item 0 against a shield, otherwise a random choice of 0 or 1.
-		if( roundConter >= 3 )
+		if( roundCounter >= 3 )
 		{
 			int oppEnergy = OppHeroWidget.GetEnergy();
 
@@ -254,19 +254,19 @@ public class BattleSceneTutorialScript : MonoBehaviour
 
 		// Each of rounds 0 to 2 enables one item in turn; round 3 locks all three until the last
 		// tip has been shown.
-		if( roundConter == 0 )
+		if( roundCounter == 0 )
 		{
 			disableIndexes = new int[] { 1, 2 };
 		}
-		else if( roundConter == 1 )
+		else if( roundCounter == 1 )
 		{
 			disableIndexes = new int[] { 0, 2 };
 		}
-		else if( roundConter == 2 )
+		else if( roundCounter == 2 )
 		{
 			disableIndexes = new int[] { 0, 1 };
 		}
-		else if( roundConter == 3 && !Tips[ Tips.Length - 1 ].HasBeenShown )
+		else if( roundCounter == 3 && !Tips[ Tips.Length - 1 ].HasBeenShown )
 		{
 			disableIndexes = new int[] { 0, 1, 2 };
 		}
