@@ -301,15 +301,15 @@ public class AnalyticsService : Singleton<AnalyticsService>
 
 	}
 
-	public void EarnScrap (int scrap ,string renson = "奖励铁片")
+	public void EarnScrap (int scrap ,string reason = "奖励铁片")
 	{
-        TDGAVirtualCurrency.OnReward((double)scrap, renson);
+        TDGAVirtualCurrency.OnReward((double)scrap, reason);
     }
 
-	public void SpendScrap (int scrap, string itmeName ,int num=1)
+	public void SpendScrap (int scrap, string itemName ,int num=1)
 	{
         // The spend is logged as an item purchase with the scrap amount as its price.
-        TDGAItem.OnPurchase(itmeName, num, (double)scrap);
+        TDGAItem.OnPurchase(itemName, num, (double)scrap);
     }
 
 	public void PlayerBoughtCurrencyPack (VirtualCurrencyPack pack ,string orderId)
