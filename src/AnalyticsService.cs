@@ -144,7 +144,7 @@ public class AnalyticsService : Singleton<AnalyticsService>
 			break;
 		case MainSceneState.Inventory:
 			if (state != MainSceneState.Inventory) {
-				ExitInventoryrScene ();
+				ExitInventoryScene ();
 			}
 			break;
 		case MainSceneState.Play1:
@@ -194,7 +194,7 @@ public class AnalyticsService : Singleton<AnalyticsService>
 	{
 	}
 
-	void ExitInventoryrScene ()
+	void ExitInventoryScene ()
 	{
 	}
 
@@ -242,7 +242,7 @@ public class AnalyticsService : Singleton<AnalyticsService>
 
 	}
 
-	void FinishedEncouterDuel (int encounterPassed)
+	void FinishedEncounterDuel (int encounterPassed)
 	{
 
 	}
