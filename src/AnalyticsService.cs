@@ -34,7 +34,7 @@ public class AnalyticsService : Singleton<AnalyticsService>
 	const string eItemPlayed = "ITEM_PLAYED";
 	const string eBagBought = "BAG_BOUGHT";
 	const string eItemBoxBought = "ITEMBOX_BOUGHT";
-	const string eItemBoxOpenned = "ITEMBOX_OPENNED";
+	const string eItemBoxOpened = "ITEMBOX_OPENNED";
 
 	const string eBuildChanged = "BUILD_CHANGED";
 
@@ -258,7 +258,7 @@ public class AnalyticsService : Singleton<AnalyticsService>
 		SpendScrap (boxPrice, "购买宝箱");
 	}
 
-	public void ItemBoxOpenned()
+	public void ItemBoxOpened()
 	{
 		
 	}

@@ -315,7 +315,7 @@ public class ShopScreenUI : MonoBehaviour, ICommandReceiver
 					var cmd = new ExtensionCommand("shop.info");
 					Singleton<Server>.Instance.Send(cmd);
 
-					Singleton<AnalyticsService>.Instance.ItemBoxOpenned();
+					Singleton<AnalyticsService>.Instance.ItemBoxOpened();
 
 					StartCoroutine(ShowRewardsAfterOpenningBox());
 				} else {
