@@ -196,7 +196,7 @@ public class AdManager : MonoBehaviour
         return TGSDK.CouldShowAd(sceneId);
     }
 
-    private void SeveNowTime(string placementID)
+    private void SaveNowTime(string placementID)
     {
         //int -2147483648 ~ 2147483647
         //long -9223372036854775808～9223372036854775807
@@ -208,7 +208,7 @@ public class AdManager : MonoBehaviour
     {
         // The timestamp is saved before the callback runs, so the cooldown starts even if the
         // callback throws.
-        SeveNowTime(placementID);
+        SaveNowTime(placementID);
         if (rewardedAction != null)
         {
             rewardedAction(rewardedCount);
