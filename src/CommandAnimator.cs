@@ -106,14 +106,14 @@ public class CommandAnimator : MonoBehaviour {
 
         Animator firstPlayerAnimator = itemAnimators[playerNameWithLowestOrder];
         string otherPlayer = Opp(playerNameWithLowestOrder);
-        Animator othertItemAnimator = itemAnimators[otherPlayer];
-        if (othertItemAnimator != null) {
-            var otherStateInfo = othertItemAnimator.GetCurrentAnimatorStateInfo(0);
+        Animator otherItemAnimator = itemAnimators[otherPlayer];
+        if (otherItemAnimator != null) {
+            var otherStateInfo = otherItemAnimator.GetCurrentAnimatorStateInfo(0);
             // The second player is started here only if its animator has not run yet. If both
             // played the same item they share one animator, which now sits in End. Otherwise an
             // animation event already started it through ItemAppearedOfPlayer, so we only wait for
             // it.
-            if (otherStateInfo.IsName("Default") || (othertItemAnimator == firstPlayerAnimator && otherStateInfo.IsName("End"))) {
+            if (otherStateInfo.IsName("Default") || (otherItemAnimator == firstPlayerAnimator && otherStateInfo.IsName("End"))) {
                 Singleton<Logger>.Instance.Log(LogTag.BattleAnimations, "Second player start (" + otherPlayer + ")");
                 yield return StartCoroutine(ExecuteAnim(otherPlayer));
             } else {
