@@ -62,7 +62,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
     
     // we have to save cooldown in this class since ItemData is shared across all matches
     private int cooldown = 0;
-    bool freshlyCooleddown = false;
+    bool freshlyCooledDown = false;
     public IItemData ItemData {
         get {
             return GetComponent<ItemFrame>().ItemData;
@@ -101,8 +101,8 @@ public class BattleBuildItemFrame : MonoBehaviour {
         }
         set {
             // Drops exactly one assignment right after ItemPlayed. See the flag there.
-            if (freshlyCooleddown) {
-                freshlyCooleddown = false;
+            if (freshlyCooledDown) {
+                freshlyCooledDown = false;
                 return;
             }
             cooldown = value;
@@ -146,7 +146,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
     }
 
     public void AddStatusEffect(StatusEffect statusEffect, int itemIndex) {
-        Stat iconToParamterize = null;
+        Stat iconToParameterize = null;
         int itemStatBeforeStatusEffectWasApplied = 0;
         Color glowColor = Color.white;
 
@@ -161,7 +161,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
                 // The boost is computed from the item's base stat and overwrites the icon, so
                 // applying the effect again does not compound.
                 itemStatBeforeStatusEffectWasApplied = ItemData.Damage;
-                iconToParamterize = Damage;
+                iconToParameterize = Damage;
                 glowColor = EmpowerColor;
                 break;
             }
@@ -171,7 +171,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
                 }
                 
                 itemStatBeforeStatusEffectWasApplied = ItemData.Recharge;
-                iconToParamterize = Recharge;
+                iconToParameterize = Recharge;
                 glowColor = OverchargeColor;
                 break;
             }
@@ -190,25 +190,25 @@ public class BattleBuildItemFrame : MonoBehaviour {
             }
         }
 
-        if (iconToParamterize) {
-            IncreaseStats(iconToParamterize, itemStatBeforeStatusEffectWasApplied, statusEffect.Value);
-            ScaleUpStat(iconToParamterize);
+        if (iconToParameterize) {
+            IncreaseStats(iconToParameterize, itemStatBeforeStatusEffectWasApplied, statusEffect.Value);
+            ScaleUpStat(iconToParameterize);
             ShowAnimatedHighLightFrame(glowColor);
         }
     }
 
     public void RemoveStatusEffect(string statusEffectName) {
-        Stat iconToParamterize = null;
+        Stat iconToParameterize = null;
         int itemStat = 0;
         
         switch (statusEffectName) {
             case "Empower": {
-                iconToParamterize = Damage;
+                iconToParameterize = Damage;
                 itemStat = ItemData.Damage;
                 break;
             }
             case "Overcharge": {
-                iconToParamterize = Recharge;
+                iconToParameterize = Recharge;
                 itemStat = ItemData.Recharge;
                 break;
             }
@@ -218,9 +218,9 @@ public class BattleBuildItemFrame : MonoBehaviour {
             }
         }
 
-        if (iconToParamterize) {
-            iconToParamterize.SetStat(itemStat);
-            ScaleDownStat(iconToParamterize);
+        if (iconToParameterize) {
+            iconToParameterize.SetStat(itemStat);
+            ScaleDownStat(iconToParameterize);
             highlightAnim.Pause();
             HighlightFrame.SetActive(false);
         }
@@ -244,7 +244,7 @@ public class BattleBuildItemFrame : MonoBehaviour {
             // Set only after the Cooldown assignment above, so that assignment goes through and
             // the next one is dropped. With a cooldown of 2, the first Tick after playing leaves
             // it at 2.
-            freshlyCooleddown = true;
+            freshlyCooledDown = true;
             consecutiveUsesOfItem++;
         } else {
             consecutiveUsesOfItem = 0;
