@@ -68,8 +68,8 @@ public class BattleHat : MonoBehaviour
     {
         // Each side's result colours its own counter, so the opponent gets the mirrored result.
         GameResult oppResult = OppResult(gameResult);
-        OwnWinCounter.UpdateColorCoddedObjects(gameResult);
-        OppWinCounter.UpdateColorCoddedObjects(oppResult);
+        OwnWinCounter.UpdateColorCodedObjects(gameResult);
+        OppWinCounter.UpdateColorCodedObjects(oppResult);
 
         yield return StartCoroutine(Show());
 

@@ -63,7 +63,7 @@ public class BattleHatWinCounter : MonoBehaviour
         // With no rounds played the colours are left as set in the scene.
         if (results.Length > 0)
         {
-            UpdateColorCoddedObjects(result);
+            UpdateColorCodedObjects(result);
         }
 
         // turn off lamps we dont need
@@ -153,7 +153,7 @@ public class BattleHatWinCounter : MonoBehaviour
         return anim;
     }
 
-    public void UpdateColorCoddedObjects(GameResult result)
+    public void UpdateColorCodedObjects(GameResult result)
     {
         switch (result)
         {
