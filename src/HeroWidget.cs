@@ -171,8 +171,8 @@ public class HeroWidget : MonoBehaviour
     {
         // Text and icon are made fully opaque again, since the previous run left them faded to
         // alpha 0.
-        ColorExt.FullUpaque(DefendedText);
-        ColorExt.FullUpaque(DefendedIcon);
+        ColorExt.FullOpaque(DefendedText);
+        ColorExt.FullOpaque(DefendedIcon);
         DefendedText.text = defended.ToString();
 
         var defendedGO = DefendedText.transform.parent.gameObject;
@@ -242,7 +242,7 @@ public class HeroWidget : MonoBehaviour
 
         changeText.SetActive(true);
         changeText.GetComponent<Text>().text = textVal.ToString();
-        changeText.GetComponent<Text>().FullUpaque();
+        changeText.GetComponent<Text>().FullOpaque();
 
         DOTween.Complete(GetInstanceID());
 
