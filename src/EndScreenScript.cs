@@ -115,20 +115,20 @@ public class EndScreenScript : MonoBehaviour, ICommandReceiver {
 		{
 			// Example: one earlier victory plus this defeat gives one win and one loss, so the
 			// series continues.
-			var counter = this.GameResult == GameResult.Victory ? 1 : 0;
-			var counter2 = this.GameResult == GameResult.Defeat ? 1 : 0;
+			var victories = this.GameResult == GameResult.Victory ? 1 : 0;
+			var defeats = this.GameResult == GameResult.Defeat ? 1 : 0;
 			foreach (var result in BattleHat.Settings.GameResults)
 			{
 				if (result == GameResult.Victory)
 				{
-					counter++;
+					victories++;
 				}
 				else if (result == GameResult.Defeat)
 				{
-					counter2++;
+					defeats++;
 				}
 			}
-			if (counter < 2 && counter2 < 2)
+			if (victories < 2 && defeats < 2)
 			{
 				OnReplayButtonToggled (true);
 				yield break;
