@@ -34,8 +34,8 @@ public class EconomyService : Singleton<EconomyService>, ICommandReceiver
 
 	void RequestScrap()
 	{
-		var eq = new ExtensionCommand("shop.get_scrap");
-		Singleton<Server>.Instance.Send(eq);
+		var scrapCmd = new ExtensionCommand("shop.get_scrap");
+		Singleton<Server>.Instance.Send(scrapCmd);
 	}
 
 	void RequestInfo()
