@@ -31,13 +31,13 @@ public class DailyQuestsService : Singleton<DailyQuestsService>, ICommandReceive
 			if (ecommand.Cmd == "daily_quest.get_assigned_quests_info")
 			{
 				// Each lookup throws if the key is missing, so all three fields are required.
-				var q = (ISFSArray)ecommand.Params ["quests"];
+				var quests = (ISFSArray)ecommand.Params ["quests"];
                 ExchangesLeft = Convert.ToInt32(ecommand.Params["exchangesLeft"]);
                 NextUpdateTime = Convert.ToInt64(ecommand.Params["nextUpdateTime"]);
 
-				SetAssignedQuests(q);
+				SetAssignedQuests(quests);
 
-				Singleton<Logger>.Instance.Log(LogTag.DailyQuests, "Receive quests.Count = "+q.Count, null);
+				Singleton<Logger>.Instance.Log(LogTag.DailyQuests, "Receive quests.Count = "+quests.Count, null);
 				Singleton<Logger>.Instance.Log(LogTag.DailyQuests, "Receive ExchangesLeft = "+ExchangesLeft, null);
 				return true;
 			} 
