@@ -42,12 +42,12 @@ public class InventoryItem : ItemDetailedView
 			ignoreCompareEvent = false;
 			return;
 		}
-		RaiseComapreToggle(on);
+		RaiseCompareToggle(on);
 	}
 
 	#region Raisers
 
-	private void RaiseComapreToggle(bool on)
+	private void RaiseCompareToggle(bool on)
 	{
 		if (CompareToggled != null)
 		{
