@@ -63,7 +63,7 @@ public class InventoryItem : ItemDetailedView
 
 	public GameObject Equipped;
 
-	public bool IsEqupped
+	public bool IsEquipped
 	{
 		// Uses activeSelf so the state holds even when a parent is inactive.
 		get { return Equipped.activeSelf; }
@@ -75,7 +75,7 @@ public class InventoryItem : ItemDetailedView
 	public void OnEquipButtonPressed()
 	{
 		// Passes the current state so listeners can tell equip from unequip.
-		RaiseEquipItem(IsEqupped);
+		RaiseEquipItem(IsEquipped);
 	}
 
 	#region Raisers

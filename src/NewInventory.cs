@@ -231,7 +231,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       InventoryItem item = FindInventoryItemFromItemID(itemData.ID);
       // Assumes every equipped item is also in OwnItems. Otherwise the lookup returns null and
       // this line throws.
-      item.IsEqupped = true;
+      item.IsEquipped = true;
 
       t.GetComponent<Button>().onClick.RemoveAllListeners();
       t.GetComponent<Button>().onClick.AddListener(() => {
@@ -459,13 +459,13 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     // When the picked item is already in another slot, it swaps places with this slot's occupant.
     // No equipped flags change, because both stay equipped.
     if (!alreadyEquipped) {
-      oldItem.IsEqupped = false;
-      newItem.IsEqupped = true;
+      oldItem.IsEquipped = false;
+      newItem.IsEquipped = true;
 
       // Mostly same item that was previously equpped now is not
       InventoryItem compareItem = compareItems.Find(i => i.ItemData.ID == oldItem.ItemData.ID);
       if (compareItem != null) {
-        compareItem.IsEqupped = false;
+        compareItem.IsEquipped = false;
       }
 
       Singleton<AnalyticsService>.Instance.ItemEquipped(newItem.ItemData.ItemId);

@@ -36,8 +36,8 @@ public class InventoryTests
 			Equip(game, "Weapons", 5, "Slot1");
 			Assert.True(game.Until(() => game.OnServer(p => p.Build[0]) == rifle), "set_build not stored");
 			Assert.Equal(3, game.OnServer(p => p.Build.Count));
-			Assert.True(PlayerSteps.Row(5).IsEqupped);
-			Assert.False(PlayerSteps.Row(1).IsEqupped);
+			Assert.True(PlayerSteps.Row(5).IsEquipped);
+			Assert.False(PlayerSteps.Row(1).IsEquipped);
 
 			Equip(game, "Grenades", 300, "Slot1");
 			Assert.True(game.Until(() => game.OnServer(p => p.Build[0]) == grenade));
@@ -114,7 +114,7 @@ public class InventoryTests
 			Assert.Equal(new[] { battery, shield, knife }, Singleton<ItemsService>.Instance.EquippedItemsIDs);
 			Assert.Equal(battery, game.Find("Slot1").GetComponent<ItemFrame>().ItemData.ID);
 			Assert.Equal(knife, game.Find("Slot3").GetComponent<ItemFrame>().ItemData.ID);
-			Assert.All(new[] { 1, 100, 200 }, t => Assert.True(PlayerSteps.Row(t).IsEqupped));
+			Assert.All(new[] { 1, 100, 200 }, t => Assert.True(PlayerSteps.Row(t).IsEquipped));
 			game.AssertNoExceptions();
 		}
 	}
