@@ -215,7 +215,7 @@ public class EmotesWidget : MonoBehaviour, ICommandReceiver
 			msgBalloon.transform.SetParent(OwnSide);
 			msgBalloon.transform.localScale = Vector3.one;
 			msgBalloon.transform.ToRect().anchoredPosition = (new Vector2(MsgBalloonStartX, MsgBalloonStartY));
-			ShowBallonWithText(_emoteDefsOwn.GetLineForEmote(emoteName), msgBalloon.transform.ToRect());
+			ShowBalloonWithText(_emoteDefsOwn.GetLineForEmote(emoteName), msgBalloon.transform.ToRect());
 			PlayVoiceOver(_emoteDefsOwn.GetSoundForEmote(emoteName));
 		});
 
@@ -242,7 +242,7 @@ public class EmotesWidget : MonoBehaviour, ICommandReceiver
         Singleton<AnalyticsService>.Instance.EmotePlayed(emoteName);
     }
 
-    private void ShowBallonWithText(String text, RectTransform balloon)
+    private void ShowBalloonWithText(String text, RectTransform balloon)
 	{
 		balloon.gameObject.SetActive(true);
 		balloon.GetComponentInChildren<Text>().text = text;
@@ -357,11 +357,11 @@ public class EmotesWidget : MonoBehaviour, ICommandReceiver
 
 		if (command.Cmd == "emote.show") {
 			String emoteName = (String) command.Params["name"];
-			ShowBallonWithText(_emoteDefsOpp.GetLineForEmote(emoteName), msgBalloon.transform.ToRect());
+			ShowBalloonWithText(_emoteDefsOpp.GetLineForEmote(emoteName), msgBalloon.transform.ToRect());
 			PlayVoiceOver(_emoteDefsOpp.GetSoundForEmote(emoteName));
 		} else if (command.Cmd == "emote.say") {
 			String text = (String) command.Params["text"];
-			ShowBallonWithText(text, msgBalloon.transform.ToRect());
+			ShowBalloonWithText(text, msgBalloon.transform.ToRect());
 		}
 	}
 
