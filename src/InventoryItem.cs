@@ -70,7 +70,7 @@ public class InventoryItem : ItemDetailedView
 		set { Equipped.SetActive(value); }
 	}
 
-	public event Action<InventoryItem, bool> EquipedItem;
+	public event Action<InventoryItem, bool> EquippedItem;
 
 	public void OnEquipButtonPressed()
 	{
@@ -82,9 +82,9 @@ public class InventoryItem : ItemDetailedView
 
 	private void RaiseEquipItem(bool alreadyEquipped)
 	{
-		if (EquipedItem != null)
+		if (EquippedItem != null)
 		{
-			EquipedItem(this, alreadyEquipped);
+			EquippedItem(this, alreadyEquipped);
 		}
 	}
 

@@ -51,7 +51,7 @@ public class InventoryTips : MonoBehaviour {
             foreach (var item in allItems) {
                 item.SnappedToButtons -= OnItemSnappedToButtons;
                 item.SnappedToDescription -= OnItemSnappedToDescription;
-                item.EquipedItem -= OnItemEquipped;
+                item.EquippedItem -= OnItemEquipped;
             }
         }
     }
@@ -61,7 +61,7 @@ public class InventoryTips : MonoBehaviour {
         foreach (var item in allItems) {
             item.SnappedToButtons += OnItemSnappedToButtons;
             item.SnappedToDescription += OnItemSnappedToDescription;
-            item.EquipedItem += OnItemEquipped;
+            item.EquippedItem += OnItemEquipped;
         }
     }
 

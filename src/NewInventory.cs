@@ -266,7 +266,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     var item = itemGo.GetComponent<InventoryItem>();
     item.InitItemData(itemData);
     item.CompareToggled += OnCompareToggle;
-    item.EquipedItem += OnEquipItem;
+    item.EquippedItem += OnEquipItem;
     item.ScrappedItem += OnScrappedItem;
     return item;
   }
@@ -620,7 +620,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     }
 
     item.CompareToggled -= OnCompareToggle;
-    item.EquipedItem -= OnEquipItem;
+    item.EquippedItem -= OnEquipItem;
     item.ScrappedItem -= OnScrappedItem;
 
     // Compare duplicates keep their item type, so this removes from the type's list, not Compare.
