@@ -42,12 +42,12 @@ public class InventoryItem : ItemDetailedView
 			ignoreCompareEvent = false;
 			return;
 		}
-		RaiseComapreToggle(on);
+		RaiseCompareToggle(on);
 	}
 
 	#region Raisers
 
-	private void RaiseComapreToggle(bool on)
+	private void RaiseCompareToggle(bool on)
 	{
 		if (CompareToggled != null)
 		{
@@ -63,28 +63,28 @@ public class InventoryItem : ItemDetailedView
 
 	public GameObject Equipped;
 
-	public bool IsEqupped
+	public bool IsEquipped
 	{
 		// Uses activeSelf so the state holds even when a parent is inactive.
 		get { return Equipped.activeSelf; }
 		set { Equipped.SetActive(value); }
 	}
 
-	public event Action<InventoryItem, bool> EquipedItem;
+	public event Action<InventoryItem, bool> EquippedItem;
 
 	public void OnEquipButtonPressed()
 	{
 		// Passes the current state so listeners can tell equip from unequip.
-		RaiseEquipItem(IsEqupped);
+		RaiseEquipItem(IsEquipped);
 	}
 
 	#region Raisers
 
 	private void RaiseEquipItem(bool alreadyEquipped)
 	{
-		if (EquipedItem != null)
+		if (EquippedItem != null)
 		{
-			EquipedItem(this, alreadyEquipped);
+			EquippedItem(this, alreadyEquipped);
 		}
 	}
 
