@@ -2,7 +2,6 @@ using System.Collections;
 using ConnectionHandling;
 using DG.Tweening;
 using Sfs2X.Core;
-using Sfs2X.Entities.Variables;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -229,8 +228,8 @@ public class Play2 : MonoBehaviour, ICommandReceiver
                 if (gameRoom != null)
                 {
                     // Expects the room to carry an isBot variable; a missing one would fail on the
-                    // cast result.
-                    isBot = ((UserVariable)gameRoom.GetVariable("isBot")).GetBoolValue();
+                    // null result.
+                    isBot = gameRoom.GetVariable("isBot").GetBoolValue();
                     Singleton<Logger>.Instance.Log(LogTag.PlayScene, "GameRoom found, isBot = " + isBot);
                 }
                 else
