@@ -273,7 +273,7 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 
 		// Child index is slots minus three, so a three-slot bag uses the first sprite; fewer slots
 		// would give a negative index.
-		var child = bags.transform.GetChild (bag.Slots - 3);
+		var child = bags.transform.GetChild (bag.Slots - UpgradeBagDialog.DEFAULT_ITEM_SLOTS);
 		child.gameObject.SetActive (true);
 		return BagRewardWidget;
 	}
