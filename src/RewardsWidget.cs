@@ -273,14 +273,12 @@ public class RewardsWidget : MonoBehaviour, ICommandReceiver
 
 		// Child index is slots minus three, so a three-slot bag uses the first sprite; fewer slots
 		// would give a negative index.
-		var child = bags.transform.GetChild (bag.Slots - UpgradeBagDialog.DEFAULT_ITEM_SLOTS);
-		child.gameObject.SetActive (true);
+		bags.transform.GetChild (bag.Slots - UpgradeBagDialog.DEFAULT_ITEM_SLOTS).gameObject.SetActive (true);
 		return BagRewardWidget;
 	}
 
 	private void ShowWidget(RewardType rewardType)
 	{
-		string trigger = rewardToTrigger [rewardType];
-		animator.SetTrigger(trigger);
+		animator.SetTrigger(rewardToTrigger [rewardType]);
 	}
 }
