@@ -31,17 +31,17 @@ public class ProvingGroundsService : Singleton<ProvingGroundsService>, ICommandR
 		{
 			if (ecommand.Cmd == "proving_grounds.get_encounters_info")
 			{
-				var ea = (ISFSArray)ecommand.Params ["encountersInfo"];
-				SetEncounters(ea);
-				EncountersInfo.SetValueAndReady(ea);
-				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersArray.Count = "+ea.Count, null);
+				var encountersArray = (ISFSArray)ecommand.Params ["encountersInfo"];
+				SetEncounters(encountersArray);
+				EncountersInfo.SetValueAndReady(encountersArray);
+				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersArray.Count = "+encountersArray.Count, null);
 				return true;
 			}
 			if (ecommand.Cmd == "proving_grounds.get_encounters_passed")
 			{
-				var e = (int)ecommand.Params ["encountersPassed"];
-				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersPassed = "+e, null);
-				EncountersPassed.SetValueAndReady(e);
+				var encountersPassed = (int)ecommand.Params ["encountersPassed"];
+				Singleton<Logger>.Instance.Log(LogTag.ProvingGrounds, "Receive encountersPassed = "+encountersPassed, null);
+				EncountersPassed.SetValueAndReady(encountersPassed);
 				return true;
 			}
 		}
