@@ -69,9 +69,7 @@ public class ProvingGroundsService : Singleton<ProvingGroundsService>, ICommandR
 			if (sfsenc.ContainsKey("item")) item = Singleton<ItemsService>.Instance.ItemDataFromSFSObject(sfsenc.GetSFSObject("item"));
 			if (sfsenc.ContainsKey("scrap")) scrap = sfsenc.GetInt("scrap");
 
-			var enc = new EncounterData(sfsenc, item, scrap);
-
-			encounters.Add(enc);
+			encounters.Add(new EncounterData(sfsenc, item, scrap));
 		}
 	}
 
