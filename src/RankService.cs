@@ -91,17 +91,17 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 			if (ecommand.Cmd == "ranks.get_current_rank")
 			{
 				// The "rank" entry must be an SFSObject or the cast throws.
-				var rsfs = (SFSObject)ecommand.Params["rank"];
-				CurrentRank.SetValueAndReady(new Rank(rsfs.GetInt("num"), rsfs.GetInt("stars")));
+				var rankData = (SFSObject)ecommand.Params["rank"];
+				CurrentRank.SetValueAndReady(new Rank(rankData.GetInt("num"), rankData.GetInt("stars")));
 				Singleton<Logger>.Instance.Log(string.Format("Received rank info: {0}r:{1}s", CurrentRank.Value.Num, CurrentRank.Value.Stars));
 				return true;
 			}
 			if (ecommand.Cmd == "ranks.get_full_rank_info")
 			{
-				var rf = (SFSArray)ecommand.Params["ranks"];
+				var ranks = (SFSArray)ecommand.Params["ranks"];
 				rankInfo = new List<Rank>();
-				for (var i = 0; i < rf.Size (); i++) {
-					var rankSFSO = rf.GetSFSObject (i);
+				for (var i = 0; i < ranks.Size (); i++) {
+					var rankSFSO = ranks.GetSFSObject (i);
 					var rank = new Rank (rankSFSO);
 					rankInfo.Add (rank);
 				}
