@@ -54,8 +54,7 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 
 	void RequestRank()
 	{
-		var eq = new ExtensionCommand("ranks.get_current_rank");
-		Singleton<Server>.Instance.Send(eq);
+		Singleton<Server>.Instance.Send(new ExtensionCommand("ranks.get_current_rank"));
 	}
 
 	void RequestRankInfo()
@@ -66,8 +65,7 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 		{
 			return;
 		}
-		var infoCmd = new ExtensionCommand("ranks.get_full_rank_info");
-		Singleton<Server>.Instance.Send(infoCmd);
+		Singleton<Server>.Instance.Send(new ExtensionCommand("ranks.get_full_rank_info"));
 	}
 
 	#region online/offline
@@ -102,8 +100,7 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 				rankInfo = new List<Rank>();
 				for (var i = 0; i < ranks.Size (); i++) {
 					var rankSFSO = ranks.GetSFSObject (i);
-					var rank = new Rank (rankSFSO);
-					rankInfo.Add (rank);
+					rankInfo.Add (new Rank (rankSFSO));
 				}
 
 				Singleton<Logger>.Instance.Log("Received full rank info");
