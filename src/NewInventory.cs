@@ -664,9 +664,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       funcParams.Add("screen", MainSceneState.Inventory);
     }
 
-    InternalCommand cmd = new InternalCommand("mainscreen.focusscreen", funcParams);
-
-    Singleton<Server>.Instance.Send(cmd);
+    Singleton<Server>.Instance.Send(new InternalCommand("mainscreen.focusscreen", funcParams));
 
     SceneLoader.LoadScene("MainScene");
   }

@@ -114,8 +114,7 @@ public class Play2 : MonoBehaviour, ICommandReceiver
                 if (ok) {
                     // The scene loads only when the server answers arena.enter_arena; the spend is
                     // recorded to analytics as soon as the request is sent.
-                    var enterArenaCommand = new ExtensionCommand("arena.enter_arena");
-                    Singleton<Server>.Instance.Send(enterArenaCommand);
+                    Singleton<Server>.Instance.Send(new ExtensionCommand("arena.enter_arena"));
                     Singleton<AnalyticsService>.Instance.SpendScrap(100, "进入竞技场", 1);
                 }
             });
@@ -175,8 +174,7 @@ public class Play2 : MonoBehaviour, ICommandReceiver
         // opponent cancels.
         ShortcutMenu.DisableStateChanges();
         Header.Interactive = false;
-        var cmd = new ExtensionCommand("match.join");
-        Singleton<Server>.Instance.Send(cmd);
+        Singleton<Server>.Instance.Send(new ExtensionCommand("match.join"));
         Singleton<Logger>.Instance.Log(LogTag.PlayScene, "Send PvP MatchJoin");
         // Status decides which cancel command OnCancelClick sends.
         status = Status.LookingForOpponent;

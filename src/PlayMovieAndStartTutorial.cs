@@ -21,8 +21,7 @@ public class PlayMovieAndStartTutorial : MonoBehaviour
 		Handheld.PlayFullScreenMovie("Intro.mp4", Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFit);
 
 		//set the server state to (hopefully) what we want to play
-		var exReq = new InternalCommand("battlescene.tutorial");
-		Singleton<Server>.Instance.Send(exReq);
+		Singleton<Server>.Instance.Send(new InternalCommand("battlescene.tutorial"));
 
 		// Falls back to goldie when the server, user or portrait variable is missing.
 		var ownPortrait = Character.goldie;
