@@ -142,8 +142,7 @@ public class Logger : Singleton<Logger>
 				{
 					try
 					{
-						var mode = FileMode.Append;
-						StreamWriter w = new StreamWriter(new FileStream(LOG_PATH, mode));
+						StreamWriter w = new StreamWriter(new FileStream(LOG_PATH, FileMode.Append));
 						for (int i = 0; i < logs.Count; i++)
 						{
 							w.WriteLine(logs[i]);
