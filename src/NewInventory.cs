@@ -422,10 +422,10 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
 
     Transform slotsTransform = EquippedItems.Find("Slots");
     for (int i = 0; i < firstLockedSlot; i++) {
-      int local_i = i;
-      Transform slotTransform = slotsTransform.GetChild(local_i);
+      int slotIndex = i;
+      Transform slotTransform = slotsTransform.GetChild(slotIndex);
       // Captures the current occupant now. It is the item swapped out when this slot is clicked.
-      InventoryItem oldItem = FindInventoryItemFromItemID(Singleton<ItemsService>.Instance.EquippedItemsIDs[local_i]);
+      InventoryItem oldItem = FindInventoryItemFromItemID(Singleton<ItemsService>.Instance.EquippedItemsIDs[slotIndex]);
       Button button = slotTransform.GetComponent<Button>();
       Image blinkerImage = slotTransform.GetComponent<ItemFrame>().BlinkerImage;
 
@@ -443,7 +443,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
           sounds.PlaySound(sounds.Equip);
         }
         InventoryTips.HideThirdEquipTip();
-        EquipItem(oldItem, item, local_i, alreadyEquipped);
+        EquipItem(oldItem, item, slotIndex, alreadyEquipped);
       });
     }
   }
@@ -519,13 +519,13 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     }
 
     for (int i = 0; i < firstLockedSlot; i++) {
-      int local_i = i;
-      Transform slotTransform = EquippedItems.Find("Slots").GetChild(local_i);
+      int slotIndex = i;
+      Transform slotTransform = EquippedItems.Find("Slots").GetChild(slotIndex);
       slotTransform.GetComponent<Button>().onClick.RemoveAllListeners();
       // Restores the normal focus-on-click behavior that OnEquipItem replaced. It reads the item
       // at click time, not at capture time.
       slotTransform.GetComponent<Button>().onClick.AddListener(() => {
-        IItemData itemData = Singleton<ItemsService>.Instance.EquippedItems[local_i];
+        IItemData itemData = Singleton<ItemsService>.Instance.EquippedItems[slotIndex];
         FocusItem(itemData);
       });
     }
