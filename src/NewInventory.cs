@@ -195,7 +195,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       // Casts ItemType straight to Category, so the two enums must share numeric values for
       // Weapons, Shields, Rechargers and Grenades.
       List<InventoryItem> inventoryItems = categoryToObjCollection[(Category) itemData.Type];
-      inventoryItems.Add((inventoryItem));
+      inventoryItems.Add(inventoryItem);
 
       newItems.Add(inventoryItem);
     }
@@ -361,8 +361,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       DestroyInventoryItem(newItem);
 
       // Compare on Inventory Item button off
-      InventoryItem iItem = FindInventoryItemFromItemID(itemData.ID);
-      iItem.IsCompared = false;
+      FindInventoryItemFromItemID(itemData.ID).IsCompared = false;
     }
 
     CategoryScript.CompareImage.GetComponentInChildren<Text>().text = compareItems.Count.ToString();
