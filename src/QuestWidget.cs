@@ -225,9 +225,9 @@ public class QuestWidget : MonoBehaviour, ICommandReceiver
     {
         isEmpty = true;
         this.nextUpdateTime = nextUpdateTime;
-        DateTime origin = DateTime.UtcNow;
+        DateTime utcNow = DateTime.UtcNow;
         // Milliseconds since the Unix epoch, assumed to match the server value in nextUpdateTime.
-        long now = Convert.ToInt64(origin.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);
+        long now = Convert.ToInt64(utcNow.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);
         // The millisecond difference must fit an int, about 24.8 days, or Convert throws.
         int timeLeft = Convert.ToInt32(nextUpdateTime - now) / 1000;
         // Stored as a Time.time target so the countdown then follows game time, not the wall
