@@ -118,8 +118,7 @@ public class ItemsService : Singleton<ItemsService>, ICommandReceiver
 			return null;
 		}
 
-		ItemData itemData = new ItemData (itemTemplates [itemId], dbItemData);
-		return itemData;
+		return new ItemData (itemTemplates [itemId], dbItemData);
 	}
 
 	public List<ItemData> GenerateItemDataFromSFSArray (SFSArray serverData)

@@ -45,7 +45,6 @@ public static class PopupShower
 		rectTransform.SetDefaultScale();
 		// The prefab root is expected to have a child named "Popup" that carries the PopupBase
 		// component.
-		var popup = popupGo.transform.Find("Popup").GetComponent<PopupBase>();
-		return popup;
+		return popupGo.transform.Find("Popup").GetComponent<PopupBase>();
 	}
 }
