@@ -130,14 +130,12 @@ public class ItemDetailedView : MonoBehaviour, IPointerUpHandler, IPointerDownHa
     }
 
     protected virtual void SnapToLeft() {
-        var pos = ScrollContent.transform.ToRect().anchoredPosition;
-        float y = pos.y;
+        float y = ScrollContent.transform.ToRect().anchoredPosition.y;
         // Keeps the current vertical offset, and x 0 shows the stats page.
         ScrollContent.transform.ToRect().DOAnchorPos(new Vector2(0f, y), 0.25f);
     }
     protected virtual void SnapToRight() {
-        var pos = ScrollContent.transform.ToRect().anchoredPosition;
-        float y = pos.y;
+        float y = ScrollContent.transform.ToRect().anchoredPosition.y;
         // x -497 moves the content to the descriptions page. DescriptionOpenned fires only after
         // the 0.25 s tween finishes.
         ScrollContent.transform.ToRect().DOAnchorPos(new Vector2(-497f, y), 0.25f)
