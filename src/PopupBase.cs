@@ -28,7 +28,7 @@ public class PopupBase : MonoBehaviour
     /// <summary>
     /// Tween que oculta el popup
     /// </summary>
-    protected Tween hidding;
+    protected Tween hiding;
 
     protected void SetTitle( string title )
     {
@@ -62,9 +62,9 @@ public class PopupBase : MonoBehaviour
     /// <param name="onHid">Acción que se ejecuta cuando el popup ya se ha ocultado</param>
     public void Hide( TweenCallback onHid = null )
     {
-        hidding = transform.xDOHide( 0.25f ).OnComplete( () => {
+        hiding = transform.xDOHide( 0.25f ).OnComplete( () => {
             // Cleared before the callback, so onHid already sees no pending hide.
-            hidding = null;
+            hiding = null;
             if ( onHid != null )
                 onHid();
             // This removes the parent object, not just the popup, and only after onHid has run.

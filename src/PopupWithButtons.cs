@@ -74,7 +74,7 @@ public class PopupWithButtons : PopupBase
 	{
 		// A tap outside closes the dialog only in Ok mode, and only while no hide is already
 		// running, so the result is not reported twice.
-		if (Mode == ButtonsMode.Ok && hidding == null)
+		if (Mode == ButtonsMode.Ok && hiding == null)
 		{
 			Hide(CreateResultCallback(true));
 		}
