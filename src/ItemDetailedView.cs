@@ -53,7 +53,7 @@ public class ItemDetailedView : MonoBehaviour, IPointerUpHandler, IPointerDownHa
     protected List<ItemStat> allItemStats;
     protected Dictionary<string, ItemStat> allStatusEffects;
 
-    public event Action DescriptionOpenned;
+    public event Action DescriptionOpened;
 
     /// <summary>
     /// Both collections must exist before InitItemData, since LoadItemStats clears every stat
@@ -136,10 +136,10 @@ public class ItemDetailedView : MonoBehaviour, IPointerUpHandler, IPointerDownHa
     }
     protected virtual void SnapToRight() {
         float y = ScrollContent.transform.ToRect().anchoredPosition.y;
-        // x -497 moves the content to the descriptions page. DescriptionOpenned fires only after
+        // x -497 moves the content to the descriptions page. DescriptionOpened fires only after
         // the 0.25 s tween finishes.
         ScrollContent.transform.ToRect().DOAnchorPos(new Vector2(-497f, y), 0.25f)
-            .OnComplete(RaiseDescriptionOpenned);
+            .OnComplete(RaiseDescriptionOpened);
     }
 
     protected void LoadItemStats() {
@@ -261,8 +261,8 @@ public class ItemDetailedView : MonoBehaviour, IPointerUpHandler, IPointerDownHa
         NoItemIcon.gameObject.SetActive(false);
     }
 
-    protected void RaiseDescriptionOpenned() {
-        if (DescriptionOpenned != null)
-            DescriptionOpenned();
+    protected void RaiseDescriptionOpened() {
+        if (DescriptionOpened != null)
+            DescriptionOpened();
     }
 }

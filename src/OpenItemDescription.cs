@@ -10,17 +10,17 @@ public class OpenItemDescription : MonoBehaviour
 		HandTip.ShowTapTip();
 
 		// Tapping through to the description hides this tip.
-		ItemDetailedView.DescriptionOpenned += OnDescriptionOpenned;
+		ItemDetailedView.DescriptionOpened += OnDescriptionOpened;
 	}
 
 	void OnDisable()
 	{
 		HandTip.HideTip();
 
-		ItemDetailedView.DescriptionOpenned -= OnDescriptionOpenned;
+		ItemDetailedView.DescriptionOpened -= OnDescriptionOpened;
 	}
 
-	private void OnDescriptionOpenned()
+	private void OnDescriptionOpened()
 	{
 		GetComponent<TipScript>().Hide();
 	}
