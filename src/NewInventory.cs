@@ -637,8 +637,8 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     foreach (KeyValuePair<Category, List<InventoryItem>> keyValuePair in categoryToObjCollection) {
       int count = keyValuePair.Value.Count;
 
-      Image catgoryImage = categoryToCategoryImage[keyValuePair.Key];
-      catgoryImage.GetComponentInChildren<Text>().text = count.ToString();
+      Image categoryImage = categoryToCategoryImage[keyValuePair.Key];
+      categoryImage.GetComponentInChildren<Text>().text = count.ToString();
     }
   }
 
