@@ -195,7 +195,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       // Casts ItemType straight to Category, so the two enums must share numeric values for
       // Weapons, Shields, Rechargers and Grenades.
       List<InventoryItem> inventoryItems = categoryToObjCollection[(Category) itemData.Type];
-      inventoryItems.Add((inventoryItem));
+      inventoryItems.Add(inventoryItem);
 
       newItems.Add(inventoryItem);
     }
@@ -361,8 +361,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       DestroyInventoryItem(newItem);
 
       // Compare on Inventory Item button off
-      InventoryItem iItem = FindInventoryItemFromItemID(itemData.ID);
-      iItem.IsCompared = false;
+      FindInventoryItemFromItemID(itemData.ID).IsCompared = false;
     }
 
     CategoryScript.CompareImage.GetComponentInChildren<Text>().text = compareItems.Count.ToString();
@@ -422,10 +421,10 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
 
     Transform slotsTransform = EquippedItems.Find("Slots");
     for (int i = 0; i < firstLockedSlot; i++) {
-      int local_i = i;
-      Transform slotTransform = slotsTransform.GetChild(local_i);
+      int slotIndex = i;
+      Transform slotTransform = slotsTransform.GetChild(slotIndex);
       // Captures the current occupant now. It is the item swapped out when this slot is clicked.
-      InventoryItem oldItem = FindInventoryItemFromItemID(Singleton<ItemsService>.Instance.EquippedItemsIDs[local_i]);
+      InventoryItem oldItem = FindInventoryItemFromItemID(Singleton<ItemsService>.Instance.EquippedItemsIDs[slotIndex]);
       Button button = slotTransform.GetComponent<Button>();
       Image blinkerImage = slotTransform.GetComponent<ItemFrame>().BlinkerImage;
 
@@ -443,7 +442,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
           sounds.PlaySound(sounds.Equip);
         }
         InventoryTips.HideThirdEquipTip();
-        EquipItem(oldItem, item, local_i, alreadyEquipped);
+        EquipItem(oldItem, item, slotIndex, alreadyEquipped);
       });
     }
   }
@@ -519,13 +518,13 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     }
 
     for (int i = 0; i < firstLockedSlot; i++) {
-      int local_i = i;
-      Transform slotTransform = EquippedItems.Find("Slots").GetChild(local_i);
+      int slotIndex = i;
+      Transform slotTransform = EquippedItems.Find("Slots").GetChild(slotIndex);
       slotTransform.GetComponent<Button>().onClick.RemoveAllListeners();
       // Restores the normal focus-on-click behavior that OnEquipItem replaced. It reads the item
       // at click time, not at capture time.
       slotTransform.GetComponent<Button>().onClick.AddListener(() => {
-        IItemData itemData = Singleton<ItemsService>.Instance.EquippedItems[local_i];
+        IItemData itemData = Singleton<ItemsService>.Instance.EquippedItems[slotIndex];
         FocusItem(itemData);
       });
     }
@@ -638,8 +637,8 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
     foreach (KeyValuePair<Category, List<InventoryItem>> keyValuePair in categoryToObjCollection) {
       int count = keyValuePair.Value.Count;
 
-      Image catgoryImage = categoryToCategoryImage[keyValuePair.Key];
-      catgoryImage.GetComponentInChildren<Text>().text = count.ToString();
+      Image categoryImage = categoryToCategoryImage[keyValuePair.Key];
+      categoryImage.GetComponentInChildren<Text>().text = count.ToString();
     }
   }
 
@@ -664,9 +663,7 @@ public class NewInventory : MonoBehaviour, ICommandReceiver {
       funcParams.Add("screen", MainSceneState.Inventory);
     }
 
-    InternalCommand cmd = new InternalCommand("mainscreen.focusscreen", funcParams);
-
-    Singleton<Server>.Instance.Send(cmd);
+    Singleton<Server>.Instance.Send(new InternalCommand("mainscreen.focusscreen", funcParams));
 
     SceneLoader.LoadScene("MainScene");
   }

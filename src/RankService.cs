@@ -54,8 +54,7 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 
 	void RequestRank()
 	{
-		var eq = new ExtensionCommand("ranks.get_current_rank");
-		Singleton<Server>.Instance.Send(eq);
+		Singleton<Server>.Instance.Send(new ExtensionCommand("ranks.get_current_rank"));
 	}
 
 	void RequestRankInfo()
@@ -66,8 +65,7 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 		{
 			return;
 		}
-		var infoCmd = new ExtensionCommand("ranks.get_full_rank_info");
-		Singleton<Server>.Instance.Send(infoCmd);
+		Singleton<Server>.Instance.Send(new ExtensionCommand("ranks.get_full_rank_info"));
 	}
 
 	#region online/offline
@@ -91,19 +89,18 @@ public class RankService : Singleton<RankService>, ICommandReceiver
 			if (ecommand.Cmd == "ranks.get_current_rank")
 			{
 				// The "rank" entry must be an SFSObject or the cast throws.
-				var rsfs = (SFSObject)ecommand.Params["rank"];
-				CurrentRank.SetValueAndReady(new Rank(rsfs.GetInt("num"), rsfs.GetInt("stars")));
+				var rankData = (SFSObject)ecommand.Params["rank"];
+				CurrentRank.SetValueAndReady(new Rank(rankData.GetInt("num"), rankData.GetInt("stars")));
 				Singleton<Logger>.Instance.Log(string.Format("Received rank info: {0}r:{1}s", CurrentRank.Value.Num, CurrentRank.Value.Stars));
 				return true;
 			}
 			if (ecommand.Cmd == "ranks.get_full_rank_info")
 			{
-				var rf = (SFSArray)ecommand.Params["ranks"];
+				var ranks = (SFSArray)ecommand.Params["ranks"];
 				rankInfo = new List<Rank>();
-				for (var i = 0; i < rf.Size (); i++) {
-					var rankSFSO = rf.GetSFSObject (i);
-					var rank = new Rank (rankSFSO);
-					rankInfo.Add (rank);
+				for (var i = 0; i < ranks.Size (); i++) {
+					var rankSFSO = ranks.GetSFSObject (i);
+					rankInfo.Add (new Rank (rankSFSO));
 				}
 
 				Singleton<Logger>.Instance.Log("Received full rank info");
