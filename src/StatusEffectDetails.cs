@@ -34,7 +34,7 @@ public class StatusEffectDetails : MonoBehaviour {
 		children.ForEach(child => Destroy(child));
 
 		foreach (StatusEffectSprite statusEffectSprite in statusEffectSprites) {
-			GameObject statusLabel = (GameObject)Instantiate(StatusLabelPrefab);
+			GameObject statusLabel = Instantiate(StatusLabelPrefab);
 			statusLabel.transform.SetParent(StatusLabelHolder.transform);
 			statusLabel.transform.localScale = Vector3.one;
 
