@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SystemScripts.Items;
 using UnityEngine;
-using SystemScripts.Items;
 
 /// <summary>
 /// Buys extra build slots. It opens the upgrade dialog when scrap covers the next slot price, and
