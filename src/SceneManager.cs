@@ -37,8 +37,7 @@ public class SceneManager : MonoBehaviour, ICommandReceiver
 
     public void SetState (MainSceneState newState, bool animate = false) {
         // The state is clamped to 0..6, so ScenesArray must hold at least seven entries.
-        int res = Mathf.Clamp((int)newState, 0, 6);
-        newState = (MainSceneState)res;
+        newState = (MainSceneState)Mathf.Clamp((int)newState, 0, 6);
 
         var xPos = -ScenesArray[(int)newState].transform.localPosition.x;
 
