@@ -37,7 +37,7 @@ public class SceneManager : MonoBehaviour, ICommandReceiver
 
     public void SetState (MainSceneState newState, bool animate = false) {
         // The state is clamped to 0..6, so ScenesArray must hold at least seven entries.
-        newState = (MainSceneState)Mathf.Clamp((int)newState, 0, 6);
+        newState = (MainSceneState)Mathf.Clamp((int)newState, (int)MainSceneState.Intro, (int)MainSceneState.Shop2);
 
         var xPos = -ScenesArray[(int)newState].transform.localPosition.x;
 
