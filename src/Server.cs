@@ -142,8 +142,7 @@ public class Server : Singleton<Server>
         Dictionary<string, object> args = new Dictionary<string, object>();
         foreach (string key in evt.Params.Keys)
         {
-            object obj = evt.Params[key];
-            args.Add(key, obj);
+            args.Add(key, evt.Params[key]);
         }
 
         if (eventType == SFSEvent.EXTENSION_RESPONSE)
