@@ -185,9 +185,9 @@ public class Server : Singleton<Server>
             SFSEvent.PING_PONG
         };
 
-        foreach (string i in events)
+        foreach (string eventType in events)
         {
-            smartFox.AddEventListener(i, ProcessEvent);
+            smartFox.AddEventListener(eventType, ProcessEvent);
         }
 
         // Direct socket only, with no BlueBox HTTP fallback.
