@@ -16,8 +16,7 @@ public class SceneLoader
 			Singleton<Logger>.Instance.LogError("Cannot load scene! SystemScripts is not present!");
 			return;
 		}
-		var scriptforWaitToLoadScene = sl.GetComponent<SceneLoaderBehavior>();
-		scriptforWaitToLoadScene.ShowLoading(() => Application.LoadLevel(name));
+		sl.GetComponent<SceneLoaderBehavior>().ShowLoading(() => Application.LoadLevel(name));
 	}
 
 	public static void LoadMainSceneTo(MainSceneState state, bool animate = false)
