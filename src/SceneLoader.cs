@@ -10,13 +10,13 @@ public class SceneLoader
 	/// </summary>
 	public static void LoadScene(string name)
 	{
-		var sl = GameObject.Find("SystemScripts");
-		if (sl == null)
+		var systemScripts = GameObject.Find("SystemScripts");
+		if (systemScripts == null)
 		{
 			Singleton<Logger>.Instance.LogError("Cannot load scene! SystemScripts is not present!");
 			return;
 		}
-		sl.GetComponent<SceneLoaderBehavior>().ShowLoading(() => Application.LoadLevel(name));
+		systemScripts.GetComponent<SceneLoaderBehavior>().ShowLoading(() => Application.LoadLevel(name));
 	}
 
 	public static void LoadMainSceneTo(MainSceneState state, bool animate = false)
