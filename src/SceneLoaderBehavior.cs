@@ -20,8 +20,8 @@ public class SceneLoaderBehavior : MonoBehaviour
 			return;
 		}
 
-		var same = GameObject.Find("Canvas");
-		var loading = InstantiateLoadingAndAddToParent(same);
+		var canvas = GameObject.Find("Canvas");
+		var loading = InstantiateLoadingAndAddToParent(canvas);
 
 		loading.GetComponent<CanvasGroup>().DOFade(0f, 0.25f).OnComplete(() =>
 		{
@@ -41,8 +41,8 @@ public class SceneLoaderBehavior : MonoBehaviour
 			return;
 		}
 
-		var same = GameObject.Find("Canvas");
-		var loading = InstantiateLoadingAndAddToParent(same);
+		var canvas = GameObject.Find("Canvas");
+		var loading = InstantiateLoadingAndAddToParent(canvas);
 
 		var bgLoad = loading.GetComponent<CanvasGroup>();
 		bgLoad.alpha = 0;
