@@ -38,8 +38,7 @@ public class SA_IdFactory
             string glyphs = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 
             // Picks eight characters, each drawn from the 36 uppercase letters and digits.
-            string resultToken = new string(Enumerable.Repeat(glyphs, 8).Select(s => s[random.Next(s.Length)]).ToArray());
-            return resultToken;
+            return new string(Enumerable.Repeat(glyphs, 8).Select(s => s[random.Next(s.Length)]).ToArray());
         }
     }
 
