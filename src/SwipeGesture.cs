@@ -124,9 +124,9 @@ public class SwipeGesture : MonoBehaviour
                     fingerMovePos = touch.position;
                 }
 
-                float fingerMoved = (Time.time - fingerDiffTime);
+                float elapsedTime = (Time.time - fingerDiffTime);
                 // the Diff is reset to the oldest finger positon as long as the acceleration did not occur
-                if (fingerMoved >= MaxSwipeTime)
+                if (elapsedTime >= MaxSwipeTime)
                 {
                     // Records the first clear horizontal direction of a slow drag; later windows
                     // don't overwrite it until the next press.
