@@ -98,7 +98,7 @@ public class VitalBar : MonoBehaviour
         changePanelRect.anchoredPosition = anchoredPosition;
         changePanelRect.SetWidth(changeWidth);
 
-        Vector2 anchorTo = new Vector2(0, changePanelRect.sizeDelta.y);
+        Vector2 sizeTo = new Vector2(0, changePanelRect.sizeDelta.y);
 
         var tparams = new TweenParams()
                         .SetDelay(ANIM_TIME)
@@ -106,7 +106,7 @@ public class VitalBar : MonoBehaviour
 
         // The panel shrinks to zero width after an ANIM_TIME delay. On a gain it also slides to
         // the new end.
-        changePanelRect.DOSizeDelta(anchorTo, ANIM_TIME).SetAs(tparams);
+        changePanelRect.DOSizeDelta(sizeTo, ANIM_TIME).SetAs(tparams);
 
         if (from < to)
         {
