@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class TvTime : MonoBehaviour
 {
     public Text timetext;
-    private Coroutine staring;
+    private Coroutine countdown;
 
     private void Start()
     {
@@ -21,11 +21,11 @@ public class TvTime : MonoBehaviour
         {
             gameObject.SetActive(true);
             // Restarting stops any running countdown so two coroutines never write the same text.
-            if (staring != null)
+            if (countdown != null)
             {
-                StopCoroutine(staring);
+                StopCoroutine(countdown);
             }
-            staring = StartCoroutine(StarTime(delay));
+            countdown = StartCoroutine(CountDown(delay));
             return true;
         }
         else
@@ -36,7 +36,7 @@ public class TvTime : MonoBehaviour
 
     }
 
-    IEnumerator StarTime(int seconds)
+    IEnumerator CountDown(int seconds)
     {
         // Runs while seconds is zero too, so "0:0" is shown for one second before the object
         // hides.
@@ -48,7 +48,7 @@ public class TvTime : MonoBehaviour
             seconds--;
         }
         gameObject.SetActive(false);
-        staring = null;
+        countdown = null;
     }
 
     void Update()
