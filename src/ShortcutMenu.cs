@@ -157,7 +157,7 @@ public class ShortcutMenu : MonoBehaviour
 		{
 
 			print("tv");
-            if (AdManager.CanShowRewardedVideo(300, "1"))
+            if (AdManager.CanShowRewardedVideo(AdManager.adSeconds, "1"))
             {
 
                 AdManager.ShowRewardedVideo(i =>

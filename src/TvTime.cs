@@ -16,7 +16,7 @@ public class TvTime : MonoBehaviour
     {
         // Counts down what remains of a 300 second cooldown since the last ad; e.g. 180 seconds
         // since the ad gives a delay of 120, shown as "2:0".
-        int delay = (int)(300d - AdManager.上次广告时间差秒("1"));
+        int delay = (int)(AdManager.adSeconds - AdManager.上次广告时间差秒("1"));
         if (delay > 0)
         {
             gameObject.SetActive(true);
