@@ -289,7 +289,7 @@ public class ShortcutMenu : MonoBehaviour
 		showHideTween = transform.ToRect().DOAnchorPos(new Vector2(0, 90 - transform.ToRect().GetHeight()), 0.25f).OnComplete(() => { showHideTween = null; });
 	}
 
-	private void ll(int i)
+	private void OnAdRewarded(int rewardedCount)
 	{
 		tvtime.StartTime();
 
