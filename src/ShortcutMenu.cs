@@ -187,11 +187,11 @@ public class ShortcutMenu : MonoBehaviour
 			{
 				if (lastTapTimeDelta < 0.2f)
 				{
-					string path = currentState.ToString();
-					path = path.Substring(0, path.Length - 1) + 2;
+					string stateName = currentState.ToString();
+					stateName = stateName.Substring(0, stateName.Length - 1) + 2;
 					try
 					{
-						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), path);
+						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), stateName);
 					}
 					catch (ArgumentException)
 					{
@@ -201,18 +201,18 @@ public class ShortcutMenu : MonoBehaviour
 				}
 				else
 				{
-					string path = currentState.ToString();
-					char lastChar = path.ToString().Last();
+					string stateName = currentState.ToString();
+					char lastChar = stateName.ToString().Last();
 					int number = (int) Char.GetNumericValue(lastChar);
-					path = path.Substring(0, path.Length - 1) + (number + 1);
+					stateName = stateName.Substring(0, stateName.Length - 1) + (number + 1);
 					try
 					{
-						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), path);
+						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), stateName);
 					}
 					catch (ArgumentException)
 					{
-						path = path.Substring(0, path.Length - 1) + 1;
-						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), path);
+						stateName = stateName.Substring(0, stateName.Length - 1) + 1;
+						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), stateName);
 					}
 				}
 			}
