@@ -202,7 +202,7 @@ public class ShortcutMenu : MonoBehaviour
 				else
 				{
 					string stateName = currentState.ToString();
-					char lastChar = stateName.ToString().Last();
+					char lastChar = stateName.Last();
 					int number = (int) Char.GetNumericValue(lastChar);
 					stateName = stateName.Substring(0, stateName.Length - 1) + (number + 1);
 					try
