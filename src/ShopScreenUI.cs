@@ -199,7 +199,7 @@ public class ShopScreenUI : MonoBehaviour, ICommandReceiver
 
 		BagSprites.ForEach(b => b.gameObject.SetActive(false));
 
-		var sprite = BagSprites[currentBagIdx - 3];
+		var sprite = BagSprites[currentBagIdx - UpgradeBagDialog.DEFAULT_ITEM_SLOTS];
 		sprite.gameObject.SetActive(true);
 
 		// Points the button's transition at the visible bag sprite, so it tints the right image.
