@@ -119,6 +119,6 @@ public static class Requests {
     public const string Private_InventoryRollAll = "inventory.roll_all";
     // Private
     public const string Private_MagicScrap = "shop.magic_scrap";
-    public const string Pirvate_PlayBehavior = "proving_grounds.play_behavior";
+    public const string Private_PlayBehavior = "proving_grounds.play_behavior";
     public const string Private_Restart = "proving_grounds.restart";
 }
