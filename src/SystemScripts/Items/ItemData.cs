@@ -39,7 +39,7 @@ namespace SystemScripts.Items
 		private ISFSObject dbData;
 		private StatusEffect statusEffect;
 
-		public const int ITEM_ICON_WIDHT = 124;
+		public const int ITEM_ICON_WIDTH = 124;
 		public const int ITEM_ICON_HEIGHT = 124;
 
 		public ItemData (SFSObject template, ISFSObject dbData)
