@@ -210,8 +210,8 @@ public class ItemDetailedView : MonoBehaviour, IPointerUpHandler, IPointerDownHa
                         ReturnDamage.SetValue(ItemData.ReturnDamage);
                     }
 
-                    if (ItemData.RechargeTimesOfDamageDealth != 0) {
-                        KineticRecharge.SetValue(ItemData.RechargeTimesOfDamageDealth);
+                    if (ItemData.RechargeTimesOfDamageDealt != 0) {
+                        KineticRecharge.SetValue(ItemData.RechargeTimesOfDamageDealt);
                     }
                 }
                 break;

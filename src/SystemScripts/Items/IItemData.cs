@@ -23,7 +23,7 @@ namespace SystemScripts.Items {
 		int Recharge { get; }
 		int ReturnDamage { get; }
 		bool Cleanse { get; }
-		int RechargeTimesOfDamageDealth { get; }
+		int RechargeTimesOfDamageDealt { get; }
 		int Cooldown { get; }
 		int Bullets { get; }
 		int Uses { get; }

@@ -207,7 +207,7 @@ namespace SystemScripts.Items
 			}
 		}
 
-		public int RechargeTimesOfDamageDealth {
+		public int RechargeTimesOfDamageDealt {
 			get {
 				return dbData.GetInt (KEY_RECHARGETIMES);
 			}
@@ -324,7 +324,7 @@ namespace SystemScripts.Items
 				Recharge,
 				ReturnDamage,
 				Cleanse,
-				RechargeTimesOfDamageDealth,
+				RechargeTimesOfDamageDealt,
 				StatusEffect,
 				Cooldown,
 				Bullets
