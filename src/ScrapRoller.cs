@@ -51,9 +51,9 @@ public class ScrapRoller : MonoBehaviour {
 	private void Awake()
 	{
 		// The first child serves only to measure digit height and is destroyed.
-		var scrapDigitTemplage = transform.GetChild(0);
-		SCRAP_DIGIT_HEIGHT = scrapDigitTemplage.ToRect().rect.height;
-		Destroy(scrapDigitTemplage.gameObject);
+		var scrapDigitTemplate = transform.GetChild(0);
+		SCRAP_DIGIT_HEIGHT = scrapDigitTemplate.ToRect().rect.height;
+		Destroy(scrapDigitTemplate.gameObject);
 
 		for (int i=0; i<10; i++)
 		{
@@ -156,10 +156,10 @@ public class ScrapRoller : MonoBehaviour {
 		}
 	}
 
-	private int NextDigit(bool possitive)
+	private int NextDigit(bool positive)
 	{
 		// Wraps 9 to 0 upward and 0 to 9 downward.
-		var digit = currentDigit + (possitive ? 1 : -1);
+		var digit = currentDigit + (positive ? 1 : -1);
 		if(scrapDigits.Length == digit)
 			digit = 0;
 
