@@ -158,11 +158,11 @@ public class SwipeGesture : MonoBehaviour
                 // Released in every case, so UI input comes back after a drag.
                 EventSystem.enabled = true;
                 float diffTime = (Time.time - fingerDiffTime);
-                float diffLenth = (touch.position - fingerDiffPos).magnitude;
+                float diffLength = (touch.position - fingerDiffPos).magnitude;
 
                 // A swipe needs to be fast and far enough within the current window; anything else
                 // ends as a plain drag.
-                if (isSwipe && diffTime < MaxSwipeTime && diffLenth > MinSwipeDist)
+                if (isSwipe && diffTime < MaxSwipeTime && diffLength > MinSwipeDist)
                 {
                     Vector2 swiping = touch.position - fingerDiffPos;
                     Vector2 swipeType = Vector2.zero;
