@@ -15,10 +15,10 @@ public class WWWTextureLoader : MonoBehaviour {
 
     public void LoadTexture( string url ) {
         _url = url;
-        StartCoroutine(LoadCoroutin());
+        StartCoroutine(LoadCoroutine());
     }
 
-    private IEnumerator LoadCoroutin() {
+    private IEnumerator LoadCoroutine() {
         WWW www = new WWW(_url);
         yield return www;
         // OnLoad fires once per load, and a null texture signals a failed request.
