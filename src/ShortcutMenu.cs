@@ -145,7 +145,7 @@ public class ShortcutMenu : MonoBehaviour
 
 		if (PlayerPrefs.HasKey(tvkey))
 		{
-			Singleton<AnalyticsService>.Instance.EarnScrap(200, tvkey);
+			Singleton<AnalyticsService>.Instance.EarnScrap(AdManager.jiangli, tvkey);
 			PlayerPrefs.DeleteKey(tvkey);
 		}
 
@@ -164,11 +164,11 @@ public class ShortcutMenu : MonoBehaviour
                    {
                        tvtime.StartTime();
 
-                       PlayerPrefs.SetInt(tvkey, 200);
+                       PlayerPrefs.SetInt(tvkey, AdManager.jiangli);
                        PlayerPrefs.Save();
                        ExtensionCommand cmd = new ExtensionCommand("shop.real_money_scrap_bought");
 
-                       cmd.Params["amount"] = 200;
+                       cmd.Params["amount"] = AdManager.jiangli;
                        Singleton<Server>.Instance.Send(cmd);
                    }, "1");
             }
@@ -256,7 +256,7 @@ public class ShortcutMenu : MonoBehaviour
 			Debug.LogWarning("广告补发！");
 			ExtensionCommand cmd = new ExtensionCommand("shop.real_money_scrap_bought");
 
-			cmd.Params["amount"] = 200;
+			cmd.Params["amount"] = AdManager.jiangli;
 			Singleton<Server>.Instance.Send(cmd);
 
 		}
@@ -293,11 +293,11 @@ public class ShortcutMenu : MonoBehaviour
 	{
 		tvtime.StartTime();
 
-		PlayerPrefs.SetInt(tvkey, 200);
+		PlayerPrefs.SetInt(tvkey, AdManager.jiangli);
 		PlayerPrefs.Save();
 		ExtensionCommand cmd = new ExtensionCommand("shop.real_money_scrap_bought");
 
-		cmd.Params["amount"] = 200;
+		cmd.Params["amount"] = AdManager.jiangli;
 		Singleton<Server>.Instance.Send(cmd);
 
 	}
