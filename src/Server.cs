@@ -142,8 +142,7 @@ public class Server : Singleton<Server>
         Dictionary<string, object> args = new Dictionary<string, object>();
         foreach (string key in evt.Params.Keys)
         {
-            object obj = evt.Params[key];
-            args.Add(key, obj);
+            args.Add(key, evt.Params[key]);
         }
 
         if (eventType == SFSEvent.EXTENSION_RESPONSE)
@@ -186,9 +185,9 @@ public class Server : Singleton<Server>
             SFSEvent.PING_PONG
         };
 
-        foreach (string i in events)
+        foreach (string eventType in events)
         {
-            smartFox.AddEventListener(i, ProcessEvent);
+            smartFox.AddEventListener(eventType, ProcessEvent);
         }
 
         // Direct socket only, with no BlueBox HTTP fallback.

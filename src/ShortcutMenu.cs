@@ -145,7 +145,7 @@ public class ShortcutMenu : MonoBehaviour
 
 		if (PlayerPrefs.HasKey(tvkey))
 		{
-			Singleton<AnalyticsService>.Instance.EarnScrap(200, tvkey);
+			Singleton<AnalyticsService>.Instance.EarnScrap(AdManager.jiangli, tvkey);
 			PlayerPrefs.DeleteKey(tvkey);
 		}
 
@@ -157,18 +157,18 @@ public class ShortcutMenu : MonoBehaviour
 		{
 
 			print("tv");
-            if (AdManager.CanShowRewardedVideo(300, "1"))
+            if (AdManager.CanShowRewardedVideo(AdManager.adSeconds, "1"))
             {
 
                 AdManager.ShowRewardedVideo(i =>
                    {
                        tvtime.StartTime();
 
-                       PlayerPrefs.SetInt(tvkey, 200);
+                       PlayerPrefs.SetInt(tvkey, AdManager.jiangli);
                        PlayerPrefs.Save();
                        ExtensionCommand cmd = new ExtensionCommand("shop.real_money_scrap_bought");
 
-                       cmd.Params["amount"] = 200;
+                       cmd.Params["amount"] = AdManager.jiangli;
                        Singleton<Server>.Instance.Send(cmd);
                    }, "1");
             }
@@ -187,11 +187,11 @@ public class ShortcutMenu : MonoBehaviour
 			{
 				if (lastTapTimeDelta < 0.2f)
 				{
-					string path = currentState.ToString();
-					path = path.Substring(0, path.Length - 1) + 2;
+					string stateName = currentState.ToString();
+					stateName = stateName.Substring(0, stateName.Length - 1) + 2;
 					try
 					{
-						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), path);
+						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), stateName);
 					}
 					catch (ArgumentException)
 					{
@@ -201,18 +201,18 @@ public class ShortcutMenu : MonoBehaviour
 				}
 				else
 				{
-					string path = currentState.ToString();
-					char lastChar = path.ToString().Last();
+					string stateName = currentState.ToString();
+					char lastChar = stateName.Last();
 					int number = (int) Char.GetNumericValue(lastChar);
-					path = path.Substring(0, path.Length - 1) + (number + 1);
+					stateName = stateName.Substring(0, stateName.Length - 1) + (number + 1);
 					try
 					{
-						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), path);
+						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), stateName);
 					}
 					catch (ArgumentException)
 					{
-						path = path.Substring(0, path.Length - 1) + 1;
-						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), path);
+						stateName = stateName.Substring(0, stateName.Length - 1) + 1;
+						newState = (MainSceneState) Enum.Parse(typeof(MainSceneState), stateName);
 					}
 				}
 			}
@@ -256,7 +256,7 @@ public class ShortcutMenu : MonoBehaviour
 			Debug.LogWarning("广告补发！");
 			ExtensionCommand cmd = new ExtensionCommand("shop.real_money_scrap_bought");
 
-			cmd.Params["amount"] = 200;
+			cmd.Params["amount"] = AdManager.jiangli;
 			Singleton<Server>.Instance.Send(cmd);
 
 		}
@@ -289,15 +289,15 @@ public class ShortcutMenu : MonoBehaviour
 		showHideTween = transform.ToRect().DOAnchorPos(new Vector2(0, 90 - transform.ToRect().GetHeight()), 0.25f).OnComplete(() => { showHideTween = null; });
 	}
 
-	private void ll(int i)
+	private void OnAdRewarded(int rewardedCount)
 	{
 		tvtime.StartTime();
 
-		PlayerPrefs.SetInt(tvkey, 200);
+		PlayerPrefs.SetInt(tvkey, AdManager.jiangli);
 		PlayerPrefs.Save();
 		ExtensionCommand cmd = new ExtensionCommand("shop.real_money_scrap_bought");
 
-		cmd.Params["amount"] = 200;
+		cmd.Params["amount"] = AdManager.jiangli;
 		Singleton<Server>.Instance.Send(cmd);
 
 	}

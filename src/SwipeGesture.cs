@@ -124,9 +124,9 @@ public class SwipeGesture : MonoBehaviour
                     fingerMovePos = touch.position;
                 }
 
-                float fingerMoved = (Time.time - fingerDiffTime);
+                float elapsedTime = (Time.time - fingerDiffTime);
                 // the Diff is reset to the oldest finger positon as long as the acceleration did not occur
-                if (fingerMoved >= MaxSwipeTime)
+                if (elapsedTime >= MaxSwipeTime)
                 {
                     // Records the first clear horizontal direction of a slow drag; later windows
                     // don't overwrite it until the next press.
@@ -158,11 +158,11 @@ public class SwipeGesture : MonoBehaviour
                 // Released in every case, so UI input comes back after a drag.
                 EventSystem.enabled = true;
                 float diffTime = (Time.time - fingerDiffTime);
-                float diffLenth = (touch.position - fingerDiffPos).magnitude;
+                float diffLength = (touch.position - fingerDiffPos).magnitude;
 
                 // A swipe needs to be fast and far enough within the current window; anything else
                 // ends as a plain drag.
-                if (isSwipe && diffTime < MaxSwipeTime && diffLenth > MinSwipeDist)
+                if (isSwipe && diffTime < MaxSwipeTime && diffLength > MinSwipeDist)
                 {
                     Vector2 swiping = touch.position - fingerDiffPos;
                     Vector2 swipeType = Vector2.zero;

@@ -39,7 +39,7 @@ namespace SystemScripts.Items
 		private ISFSObject dbData;
 		private StatusEffect statusEffect;
 
-		public const int ITEM_ICON_WIDHT = 124;
+		public const int ITEM_ICON_WIDTH = 124;
 		public const int ITEM_ICON_HEIGHT = 124;
 
 		public ItemData (SFSObject template, ISFSObject dbData)
@@ -207,7 +207,7 @@ namespace SystemScripts.Items
 			}
 		}
 
-		public int RechargeTimesOfDamageDealth {
+		public int RechargeTimesOfDamageDealt {
 			get {
 				return dbData.GetInt (KEY_RECHARGETIMES);
 			}
@@ -324,7 +324,7 @@ namespace SystemScripts.Items
 				Recharge,
 				ReturnDamage,
 				Cleanse,
-				RechargeTimesOfDamageDealth,
+				RechargeTimesOfDamageDealt,
 				StatusEffect,
 				Cooldown,
 				Bullets
