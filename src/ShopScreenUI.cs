@@ -239,7 +239,7 @@ public class ShopScreenUI : MonoBehaviour, ICommandReceiver
 		this.scrap = scrap;
 	}
 
-	public IEnumerator ShowRewardsAfterOpenningBox()
+	public IEnumerator ShowRewardsAfterOpeningBox()
 	{
 		// Rewards wait until the open animation reaches its end state.
 		yield return StartCoroutine(Animator.WaitForState("Shop_AfterBoxOpenned"));
@@ -317,7 +317,7 @@ public class ShopScreenUI : MonoBehaviour, ICommandReceiver
 
 					Singleton<AnalyticsService>.Instance.ItemBoxOpened();
 
-					StartCoroutine(ShowRewardsAfterOpenningBox());
+					StartCoroutine(ShowRewardsAfterOpeningBox());
 				} else {
 					PopupShower.CreatePopup()
 						.SetMode(ButtonsMode.CloseButton)
