@@ -303,13 +303,13 @@ public class AnalyticsService : Singleton<AnalyticsService>
 
 	public void EarnScrap (int scrap ,string reason = "奖励铁片")
 	{
-        TDGAVirtualCurrency.OnReward((double)scrap, reason);
+        TDGAVirtualCurrency.OnReward(scrap, reason);
     }
 
 	public void SpendScrap (int scrap, string itemName ,int num=1)
 	{
         // The spend is logged as an item purchase with the scrap amount as its price.
-        TDGAItem.OnPurchase(itemName, num, (double)scrap);
+        TDGAItem.OnPurchase(itemName, num, scrap);
     }
 
 	public void PlayerBoughtCurrencyPack (VirtualCurrencyPack pack ,string orderId)
